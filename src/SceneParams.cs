@@ -1,0 +1,13 @@
+namespace lanvarex
+{
+	public class SceneParams : ActionParamsBase
+	{
+		
+		public SceneParams()
+		{
+			
+		}
+		
+		public SceneName SceneName { get; set; }
+	}
+}

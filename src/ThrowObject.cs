@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component, used only as a marker.
+/// </summary>
+public class ThrowObject : MonoBehaviour
+{
+
+}
