@@ -14,6 +14,14 @@ namespace lanvarex
         protected PlayerNumber startingPlayer;
         protected int maxInnings;
 
+        // Local and online games score at a multiplier of 1; the round labels show 3 for a
+        // hole-in, 1 on the board, 0 off it, and a scored bag's icon greys to a quarter alpha.
+        protected int scoreScale = 1;
+        protected const int UI_HOLE_IN_SCORE_VALUE = 3;
+        protected const int UI_ON_BOARD_SCORE_VALUE = 1;
+        protected const int UI_OFF_BOARD_SCORE_VALUE = 0;
+        protected const float UI_BAG_GREY_ALPHA = 0.25f;
+
         #region Properties
         public BagToss BagToss { get; set; }
         public BagManager BagManager { get; set; }

@@ -9,6 +9,7 @@ namespace lanvarex.ui
 		Full,
 		Loading,
 		SceneSelect,
-		Tutorial
+		Tutorial,
+		Invite
 	}
 }

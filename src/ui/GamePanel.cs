@@ -75,7 +75,7 @@ namespace lanvarex.ui
             switch (uiValue.Type)
             {
                 case UIValueType.Emote:
-                    EmoteValue emoteValue = uiValue as EmoteValue;
+                    EmoteValue emoteValue = (uiValue as UIValue<EmoteValue>).Value;
                     GameObject emoteObject = EmoteFactory.CreateEmote(emoteValue.Emote, this.gameObject);
                     // Each emote is destroyed three seconds after it is created.
                     StartCoroutine(EmoteHandler(emoteObject));

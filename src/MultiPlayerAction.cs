@@ -1,0 +1,12 @@
+namespace lanvarex
+{
+	/// <summary>
+	/// Actions the MultiPlayerManager performs.
+	/// </summary>
+	public enum MultiPlayerAction
+	{
+		Cancel,
+		Retry,
+		Emote
+	}
+}

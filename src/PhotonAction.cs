@@ -1,0 +1,11 @@
+namespace lanvarex
+{
+	/// <summary>
+	/// Actions the PhotonManager performs.
+	/// </summary>
+	public enum PhotonAction
+	{
+		Connect,
+		Disconnect
+	}
+}

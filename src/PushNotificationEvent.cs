@@ -1,0 +1,9 @@
+namespace lanvarex
+{
+	/// <summary>
+	/// Push notification outcomes carried by PushNotificationEventArgs.
+	/// </summary>
+	public enum PushNotificationEvent
+	{
+	}
+}

@@ -1,0 +1,13 @@
+namespace lanvarex
+{
+	/// <summary>
+	/// Actions the settings responder performs.
+	/// </summary>
+	public enum SettingsAction
+	{
+		ToggleSound,
+		ToggleShadows,
+		SetShadows,
+		EmailUs
+	}
+}
