@@ -1,0 +1,167 @@
+// The player's side of the start: typed commands become the touches, clicks and key presses that
+// Unity would hand the game, and frames run between them.
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using lanvarex.ui;
+using UnityEngine;
+
+namespace Host
+{
+    public class Commands
+    {
+        // Simulated seconds run after each command, so tweens and menu switches finish.
+        const float SettleSeconds = 0.5f;
+
+        readonly float speed;
+        readonly TextWriter output;
+        readonly Stopwatch clock = Stopwatch.StartNew();
+        double simulated;
+
+        public Commands(float speed, TextWriter output)
+        {
+            this.speed = speed;
+            this.output = output;
+        }
+
+        /// <summary>
+        /// Runs one typed command; false once the player quits.
+        /// </summary>
+        public bool Run(string line)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return true;
+            }
+            try
+            {
+                switch (words[0])
+                {
+                    case "show":
+                        output.Write(ScreenText.Describe());
+                        return true;
+                    case "click":
+                        Click(words[1]);
+                        break;
+                    case "swipe":
+                        Swipe(Point(words, 1), Point(words, 3));
+                        break;
+                    case "tap":
+                        Gesture.RaiseMultiTap(new Tap(Point(words, 1), 2));
+                        break;
+                    case "wait":
+                        Advance(Number(words[1]));
+                        break;
+                    case "back":
+                        Input.PressKey(KeyCode.Escape);
+                        break;
+                    case "slider":
+                        UISlider slider = ScreenText.Visible<UISlider>().FirstOrDefault(s => s.name == words[1]);
+                        if (slider == null)
+                        {
+                            output.WriteLine("[host] no slider " + words[1]);
+                            return true;
+                        }
+                        slider.value = Number(words[2]);
+                        break;
+                    case "quit":
+                        return false;
+                    default:
+                        output.WriteLine("[host] unknown command " + words[0]);
+                        return true;
+                }
+            }
+            catch (IndexOutOfRangeException)
+            {
+                output.WriteLine("[host] " + words[0] + " needs more values");
+                return true;
+            }
+            catch (FormatException)
+            {
+                output.WriteLine("[host] not a number in: " + line);
+                return true;
+            }
+            Settle();
+            return true;
+        }
+
+        public void Settle()
+        {
+            Advance(SettleSeconds);
+        }
+
+        /// <summary>
+        /// Runs frames for the simulated seconds, paced against the real clock unless speed is 0.
+        /// </summary>
+        public void Advance(float seconds)
+        {
+            int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameStep));
+            for (int i = 0; i < frames && !Application.QuitRequested; i++)
+            {
+                Engine.Frame();
+                simulated += Engine.FrameStep;
+                if (speed > 0)
+                {
+                    int ahead = (int)(simulated / speed * 1000 - clock.ElapsedMilliseconds);
+                    if (ahead > 0)
+                    {
+                        System.Threading.Thread.Sleep(ahead);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Clicks the visible button with that id: the open dialogue's first, then the active
+        /// menu's, then any other. A disabled button takes no click, as NGUI's camera does.
+        /// </summary>
+        void Click(string id)
+        {
+            MenuButton[] buttons = ScreenText.Visible<MenuButton>().Where(b => b.buttonId.ToString() == id).ToArray();
+            MenuButton button = buttons.FirstOrDefault(b => b.GetComponentInParent<DialogueBase>() != null)
+                ?? buttons.FirstOrDefault(b => b.GetComponentInParent<MenuBase>() == ScreenText.UIManager().currentActiveMenu)
+                ?? buttons.FirstOrDefault();
+            if (button == null)
+            {
+                output.WriteLine("[host] no visible button " + id);
+                return;
+            }
+            UIButton uiButton = button.GetComponent<UIButton>();
+            if (uiButton != null && !uiButton.isEnabled)
+            {
+                output.WriteLine("[host] " + id + " is disabled");
+                return;
+            }
+            button.SendMessage("OnClick");
+        }
+
+        /// <summary>
+        /// A finger down at the start, moved to the end over a few frames, and lifted there.
+        /// </summary>
+        void Swipe(Vector2 from, Vector2 to)
+        {
+            const int steps = 5;
+            Gesture.RaiseTouchDown(from);
+            Advance(Engine.FrameStep);
+            for (int i = 1; i <= steps; i++)
+            {
+                Gesture.RaiseTouch(Vector2.Lerp(from, to, i / (float)steps));
+                Advance(Engine.FrameStep);
+            }
+            Gesture.RaiseTouchUp(to);
+        }
+
+        static Vector2 Point(string[] words, int index)
+        {
+            return new Vector2(Number(words[index]), Number(words[index + 1]));
+        }
+
+        static float Number(string word)
+        {
+            return float.Parse(word, CultureInfo.InvariantCulture);
+        }
+    }
+}
