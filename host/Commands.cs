@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using lanvarex.ui;
 using UnityEngine;
+using Vectrosity;
 
 namespace Host
 {
@@ -150,6 +151,12 @@ namespace Host
             {
                 Gesture.RaiseTouch(Vector2.Lerp(from, to, i / (float)steps));
                 Advance(Engine.FrameStep);
+            }
+            VectorLine line = VectorLine.Last;
+            if (line != null && line.active)
+            {
+                string colour = line.color == Color.green ? "green, in range" : line.color == Color.red ? "red, too long" : "white, too short";
+                output.WriteLine("[host] aiming line " + (int)line.GetLength() + " px, " + colour);
             }
             Gesture.RaiseTouchUp(to);
         }

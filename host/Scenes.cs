@@ -53,7 +53,17 @@ namespace Host
             MenuBase endGame = Menu<EndGamePanel>(Child(root, "EndGame_Panel"), MenuId.EndGame, MenuButtonId.EndGame_Rematch, MenuButtonId.EndGame_Quit);
             GamePanel game = Menu<GamePanel>(Child(root, "Game_Panel"), MenuId.Game, MenuButtonId.Back, MenuButtonId.InGame_ExitGame);
             game.endGamePanel = endGame.gameObject;
+            // The in-game menus are never gone back to: leaving them returns to the main menu.
+            endGame.noHistory = true;
+            game.noHistory = true;
             game.backButton = ButtonOf(game, MenuButtonId.Back).gameObject;
+            // The in-game messages are images named after the message.
+            game.messageSprite = Widget<UISprite>(game.panel, "messageSprite");
+            game.messageSprite.atlas = game.messageSprite.gameObject.AddComponent<UIAtlas>();
+            foreach (string message in new[] { "ith", "otb", "fb", "youwin", "youlose", "outoftime" })
+            {
+                game.messageSprite.atlas.spriteList.Add(new UISpriteData { name = message, width = 256, height = 64 });
+            }
 
             SettingsPanel settings = Menu<SettingsPanel>(Child(root, "Settings_Panel"), MenuId.Settings, MenuButtonId.Settings_Back, MenuButtonId.Settings_SoundFx,
                 MenuButtonId.Settings_Shadows, MenuButtonId.Settings_FaceBook, MenuButtonId.Settings_GameServices, MenuButtonId.Settings_RestorePurchases, MenuButtonId.Settings_EmailUs);
@@ -67,6 +77,7 @@ namespace Host
 
             PausePanel pause = Menu<PausePanel>(Child(root, "Pause_Panel"), MenuId.Pause, MenuButtonId.InGame_Resume, MenuButtonId.InGame_ExitGame,
                 MenuButtonId.InGame_ToggleSound, MenuButtonId.InGame_ToggleShadows);
+            pause.noHistory = true;
             pause.soundFxButton = UIButtonOf(pause, MenuButtonId.InGame_ToggleSound);
             pause.shadowsButton = UIButtonOf(pause, MenuButtonId.InGame_ToggleShadows);
             pause.soundFxIcon = Widget<UISprite>(pause.soundFxButton.gameObject, "soundFxIcon");
@@ -115,9 +126,18 @@ namespace Host
             Dialogue<DialogueBase>("Dialogue_Tutorial_Prefab", true);
             SceneSelectBase scenes = Dialogue<SceneSelectBase>("Dialogue_Scene_Prefab", false);
             scenes.sceneButtons = new List<SceneSelectButton>();
-            foreach (MenuButtonId id in new[] { MenuButtonId.Scene_BackyardBBQ, MenuButtonId.Scene_TailGate, MenuButtonId.Scene_Beach })
+            // Each scene's title, the computer's difficulty there, and the wins (or time attack
+            // score) that unlock it.
+            foreach (var (id, title, ai, wins, score) in new[] {
+                (MenuButtonId.Scene_BackyardBBQ, "Backyard BBQ", AIDifficultyName.Beginner, 0, 0),
+                (MenuButtonId.Scene_TailGate, "Tailgate", AIDifficultyName.Intermediate, 3, 25),
+                (MenuButtonId.Scene_Beach, "Beach", AIDifficultyName.Hard, 6, 50) })
             {
                 SceneSelectButton sceneButton = Button<SceneSelectButton>(scenes.panel, id);
+                sceneButton.SceneTitle = title;
+                sceneButton.aiName = ai;
+                sceneButton.WinsToUnlock = wins;
+                sceneButton.ScoreToUnlock = score;
                 Fill(sceneButton, false);
                 scenes.sceneButtons.Add(sceneButton);
             }
@@ -138,8 +158,9 @@ namespace Host
             Resources.Register("FriendButton_Prefab", friend);
 
             GameObject bag = new GameObject("BagPrefab");
-            bag.AddComponent<BoxCollider>().size = new Vector3(0.15f, 0.05f, 0.15f);
-            bag.AddComponent<Rigidbody>();
+            bag.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.25f, 0.8f);
+            // Heavy air drag: a thrown bag drops onto the board rather than sliding over it.
+            bag.AddComponent<Rigidbody>().drag = 2f;
             bag.AddComponent<ConstantForce>();
             bag.AddComponent<Renderer>().material = new Material((Shader)null);
             bag.AddComponent<PhotonView>();
@@ -171,25 +192,54 @@ namespace Host
         }
 
         /// <summary>
-        /// A game scene: its GameSceneManager with the board and wind, and the throw point.
+        /// A game scene: the ground, the board (boxes round the hole, tagged "Board"), the hole's
+        /// trigger, the throw point tagged "GameController", the tutorial's parent and hints, and
+        /// the GameSceneManager with the scene's wind. From the reset camera the board is 15 units
+        /// beyond the throw point.
         /// </summary>
         static void GameScene(string name)
         {
             Engine.RegisterScene(name, () =>
             {
+                Box(null, "Ground", new Vector3(0, -0.5f, 0), new Vector3(200, 1, 200));
+                GameObject board = new GameObject("Board");
+                board.transform.position = new Vector3(0, 0.5f, -10);
+                // The hole, 1.5 units square, is centred 2.5 units from the far end.
+                Box(board, "BoardNear", new Vector3(0, 0, 1.375f), new Vector3(4, 1, 5.25f)).tag = "Board";
+                Box(board, "BoardFar", new Vector3(0, 0, -3.375f), new Vector3(4, 1, 1.25f)).tag = "Board";
+                Box(board, "BoardLeft", new Vector3(-1.375f, 0, -2.5f), new Vector3(1.25f, 1, 1.5f)).tag = "Board";
+                Box(board, "BoardRight", new Vector3(1.375f, 0, -2.5f), new Vector3(1.25f, 1, 1.5f)).tag = "Board";
+                GameObject hole = Box(board, "Hole", new Vector3(0, 0.5f, -2.5f), new Vector3(1.5f, 0.6f, 1.5f));
+                hole.tag = "Hole";
+                hole.GetComponent<BoxCollider>().isTrigger = true;
+
                 GameObject manager = new GameObject("GameSceneManager");
                 GameSceneManager scene = manager.AddComponent<GameSceneManager>();
                 scene.sceneWindManager = manager.AddComponent<WindManager>();
-                GameObject board = new GameObject("Board");
-                board.tag = "Board";
                 scene.sceneBoard = board;
                 scene.sceneBoardSurface = Child(board, "BoardSurface");
                 scene.sceneBoardSurface.AddComponent<Renderer>().material = new Material((Shader)null);
+
                 GameObject throwPoint = new GameObject("ThrowPoint");
                 throwPoint.tag = "GameController";
+                throwPoint.transform.position = new Vector3(0, 3.3f, 5);
+
                 GameObject tutorial = new GameObject("TutorialPanel");
                 tutorial.tag = "Tutorial";
+                foreach (string hint in new[] { "Hint_Swipe", "Hint_Wind", "Hint_TossType", "Hint_BagScores" })
+                {
+                    Widget<UISprite>(tutorial, hint).spriteName = hint;
+                    tutorial.transform.Find(hint).gameObject.SetActive(false);
+                }
             });
+        }
+
+        static GameObject Box(GameObject parent, string name, Vector3 position, Vector3 size)
+        {
+            GameObject box = parent == null ? new GameObject(name) : Child(parent, name);
+            box.transform.localPosition = position;
+            box.AddComponent<BoxCollider>().size = size;
+            return box;
         }
 
         /// <summary>

@@ -37,7 +37,8 @@ namespace Host
 
         public static IEnumerable<T> Visible<T>() where T : Component
         {
-            return Engine.RootObjects().SelectMany(g => g.GetComponentsInChildren<T>()).Where(c => Visible(c.gameObject));
+            return Engine.RootObjects().SelectMany(g => g.GetComponentsInChildren<T>())
+                .Where(c => Visible(c.gameObject) && !(c is UIWidget widget && (!widget.enabled || widget.alpha < 0.01f)));
         }
 
         public static string Describe()
@@ -53,14 +54,16 @@ namespace Host
             text.AppendLine("buttons: " + string.Join(", ", Visible<MenuButton>().Select(Button)));
             foreach (UILabel label in Visible<UILabel>().Where(l => l.text.Length > 0))
             {
-                bool alert = label.GetComponentInParent<AlertBehavior>() != null || label.GetComponentInParent<AlertPanel>() != null;
-                text.AppendLine((alert ? "alert " : "label ") + label.name + ": " + label.text);
+                bool alert = label.GetComponentInParent<AlertBehavior>() != null || label.transform.parent.GetComponent<AlertPanel>() != null;
+                MenuButton button = label.transform.parent.GetComponent<MenuButton>();
+                text.AppendLine((alert ? "alert " : "label ") + (button != null ? button.buttonId + "/" : "") + label.name + ": " + label.text);
             }
-            text.AppendLine("sprites: " + string.Join(", ", Visible<UISprite>().Where(s => !string.IsNullOrEmpty(s.spriteName)).Select(s => s.name + "=" + s.spriteName)));
+            text.AppendLine("sprites: " + string.Join(", ", Visible<UISprite>().Where(s => !string.IsNullOrEmpty(s.spriteName) || s.fillAmount < 1)
+                .Select(s => s.name + "=" + s.spriteName + (s.fillAmount < 1 ? " (fill " + s.fillAmount.ToString("0.00") + ")" : ""))));
             BagToss toss = Object.FindObjectOfType<BagToss>();
-            if (toss != null && toss.bagReady && Camera.main != null)
+            var bag = toss == null ? null : (GameObject)typeof(BagToss).GetField("currentItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(toss);
+            if (bag != null && toss.enabled && toss.bagReady)
             {
-                var bag = (GameObject)typeof(BagToss).GetField("currentItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(toss);
                 Vector3 point = Camera.main.WorldToScreenPoint(bag.transform.position);
                 text.AppendLine("bag: " + (int)point.x + " " + (int)point.y);
             }

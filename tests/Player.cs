@@ -26,7 +26,7 @@ namespace Tests
         public string Play(params string[] commands)
         {
             string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
-            var start = new ProcessStartInfo("dotnet", $"\"{host}\" --profile \"{Profile}\" --speed 0 --backend http://127.0.0.1:1 --relay 127.0.0.1:1")
+            var start = new ProcessStartInfo("dotnet", $"\"{host}\" --profile \"{Profile}\" --speed 0 --backend http://127.0.0.1:1 --relay 127.0.0.1:1 --seed 1")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
@@ -44,6 +44,36 @@ namespace Tests
                 process.Kill();
             }
             return output.Result;
+        }
+
+        /// <summary>
+        /// The commands that start a game of the given kind in the first scene, from the main menu
+        /// once the login without a Backend has given up.
+        /// </summary>
+        public static string[] Start(string mode, params string[] then)
+        {
+            var commands = new System.Collections.Generic.List<string> { "wait 25", "click " + mode, "click Scene_BackyardBBQ", "wait 3" };
+            commands.AddRange(then);
+            return commands.ToArray();
+        }
+
+        /// <summary>
+        /// The same throw, a swipe up from the ready bag that reaches the hole, again and again.
+        /// </summary>
+        public static string[] Throws(int count, int wait)
+        {
+            var commands = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < count; i++)
+            {
+                commands.Add("swipe 359 291 359 728");
+                commands.Add("wait " + wait);
+            }
+            return commands.ToArray();
+        }
+
+        public string Prefs()
+        {
+            return File.ReadAllText(Path.Combine(Profile, "prefs.json"));
         }
 
         public string Log()

@@ -13,6 +13,9 @@ namespace Vectrosity
         public bool active = true;
         float[] distances = new float[0];
 
+        // Host hook: the line made last, so the host can tell the player what the aiming line shows.
+        public static VectorLine Last;
+
         public VectorLine(string name, List<Vector2> points, float width)
         {
             this.name = name;
@@ -27,6 +30,7 @@ namespace Vectrosity
             VectorLine line = new VectorLine("Line", new List<Vector2>(points), 1f);
             line.SetColor(color);
             line.Draw();
+            Last = line;
             return line;
         }
 
