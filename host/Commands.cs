@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using lanvarex.ui;
 using UnityEngine;
 using Vectrosity;
@@ -45,7 +46,7 @@ namespace Host
                         output.Write(ScreenText.Describe());
                         return true;
                     case "click":
-                        Click(words[1]);
+                        Click(words[1], words.Length > 2 ? words[2] : null);
                         break;
                     case "swipe":
                         Swipe(Point(words, 1), Point(words, 3));
@@ -68,6 +69,11 @@ namespace Host
                         }
                         slider.value = Number(words[2]);
                         break;
+                    case "perform":
+                        Perform(words);
+                        break;
+                    case "set": Editor.Set(words, output); break;
+                    case "fields": Editor.Fields(words, output); return true;
                     case "quit":
                         return false;
                     default:
@@ -116,12 +122,13 @@ namespace Host
         }
 
         /// <summary>
-        /// Clicks the visible button with that id: the open dialogue's first, then the active
-        /// menu's, then any other. A disabled button takes no click, as NGUI's camera does.
+        /// Clicks the visible button with that id (and object name, where several share the id):
+        /// the open dialogue's first, then the active menu's, then any other. A disabled button
+        /// takes no click, as NGUI's camera does.
         /// </summary>
-        void Click(string id)
+        void Click(string id, string name)
         {
-            MenuButton[] buttons = ScreenText.Visible<MenuButton>().Where(b => b.buttonId.ToString() == id).ToArray();
+            MenuButton[] buttons = ScreenText.Visible<MenuButton>().Where(b => b.buttonId.ToString() == id && (name == null || b.name == name)).ToArray();
             MenuButton button = buttons.FirstOrDefault(b => b.GetComponentInParent<DialogueBase>() != null)
                 ?? buttons.FirstOrDefault(b => b.GetComponentInParent<MenuBase>() == ScreenText.UIManager().currentActiveMenu)
                 ?? buttons.FirstOrDefault();
@@ -137,6 +144,31 @@ namespace Host
                 return;
             }
             button.SendMessage("OnClick");
+        }
+
+        /// <summary>
+        /// Sends an action through the UIManager as a screen of the game would: `perform
+        /// PlayFabAction.UserName UserName=Bob` (the params are the action's XParams class, for
+        /// a screen such as the name dialogue that the scripts have no widget for).
+        /// </summary>
+        void Perform(string[] words)
+        {
+            string[] name = words[1].Split('.');
+            Type actionType = typeof(MenuBase).Assembly.GetType("lanvarex." + name[0]);
+            if (actionType == null || !actionType.IsEnum || !Enum.IsDefined(actionType, name[1]))
+            {
+                output.WriteLine("[host] no action " + words[1]);
+                return;
+            }
+            Type paramsType = typeof(MenuBase).Assembly.GetType("lanvarex." + name[0].Replace("Action", "") + "Params");
+            object parameters = words.Length > 2 && paramsType != null ? Activator.CreateInstance(paramsType) : null;
+            foreach (string pair in words.Skip(2))
+            {
+                PropertyInfo property = paramsType.GetProperty(pair.Split('=')[0]);
+                string value = pair.Substring(pair.IndexOf('=') + 1);
+                property.SetValue(parameters, property.PropertyType.IsEnum ? Enum.Parse(property.PropertyType, value) : Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
+            }
+            ScreenText.UIManager().PerformAction(Enum.Parse(actionType, name[1]), (lanvarex.ActionParamsBase)parameters);
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ namespace Host
             {
                 BuildPrefabs();
                 BuildMain();
+                Editor.BuildTools();
             });
             GameScene("backyard_41_scene");
             GameScene("tailgate");
@@ -102,7 +103,8 @@ namespace Host
             facebook.friendButtonPrefab = Resources.Load("FriendButton_Prefab") as GameObject;
             Menu<AccountPanel>(Child(root, "Account_Panel"), MenuId.Account, MenuButtonId.Account_Back, MenuButtonId.Account_Achievements,
                 MenuButtonId.Account_Leaderboards, MenuButtonId.Account_SignOut);
-            Menu<CustomizePanel>(Child(root, "Customize_Panel"), MenuId.Customize, MenuButtonId.Customize_Back, MenuButtonId.Customize_BuyBoard, MenuButtonId.Customize_BuyBagColors);
+            CustomizePanel customize = Menu<CustomizePanel>(Child(root, "Customize_Panel"), MenuId.Customize, MenuButtonId.Customize_Back, MenuButtonId.Customize_BuyBagColors);
+            Customize(customize);
             AlertPanel alert = Menu<AlertPanel>(Child(root, "Alert_Panel"), MenuId.Alert);
             alert.alertPrefab = Resources.Load("Alert_Prefab") as GameObject;
 
@@ -115,6 +117,35 @@ namespace Host
             {
                 Fill(component, true);
             }
+        }
+
+        /// <summary>
+        /// The board list (a button and an in-use label for each board the panel knows) and the
+        /// four bag sliders, wired to the panel as the inspector would.
+        /// </summary>
+        static void Customize(CustomizePanel customize)
+        {
+            customize.boardGrid = Child(customize.panel, "boardGrid");
+            foreach (string board in new[] { "PLAIN", "ACO", "*RALRIRO", "ARROWS", "HD", "BLUEFLAME", "CAMO", "MERICA", "BLACKANDRED" })
+            {
+                GameObject entry = Child(customize.boardGrid, board);
+                Widget<UILabel>(Widget<UIButton>(entry, board + "_Button").gameObject, "label");
+                UILabel inUse = Widget<UILabel>(entry, board + "_Label");
+                inUse.tag = "selected_board";
+                inUse.text = "IN USE";
+                inUse.enabled = false;
+            }
+            customize.player1ColorSlider = Slider(customize, "player1ColorSlider", () => customize.OnP1ColorSliderChange(UISlider.current.value));
+            customize.player1ShadeSlider = Slider(customize, "player1ShadeSlider", () => customize.OnP1ShadeSliderChange(UISlider.current.value));
+            customize.player2ColorSlider = Slider(customize, "player2ColorSlider", () => customize.OnP2ColorSliderChange(UISlider.current.value));
+            customize.player2ShadeSlider = Slider(customize, "player2ShadeSlider", () => customize.OnP2ShadeSliderChange(UISlider.current.value));
+        }
+
+        static UISlider Slider(MenuBase menu, string name, EventDelegate.Callback onChange)
+        {
+            UISlider slider = Widget<UISlider>(menu.panel, name);
+            EventDelegate.Add(slider.onChange, onChange);
+            return slider;
         }
 
         static void BuildPrefabs()
@@ -144,7 +175,7 @@ namespace Host
             Resources.Register("Dialogue_Scene_Prefab", scenes.gameObject);
 
             GameObject emote = new GameObject("Emote_Prefab");
-            Widget<UISprite>(emote, "emote");
+            Widget<UISprite>(emote, "emote").spriteName = "emote";
             Resources.Register("Emote_Prefab", emote);
 
             GameObject alert = new GameObject("Alert_Prefab");
@@ -153,8 +184,13 @@ namespace Host
             Fill(behavior, false);
             Resources.Register("Alert_Prefab", alert);
 
+            // FBPanel reads the button, the friend's values and the "Label" child off the prefab's root.
             GameObject friend = new GameObject("FriendButton_Prefab");
-            Fill(Button<FriendButton>(friend, MenuButtonId.FacebookPanel_Friend), false);
+            FriendButton friendButton = friend.AddComponent<FriendButton>();
+            friendButton.buttonId = MenuButtonId.FacebookPanel_Friend;
+            friend.AddComponent<FacebookFriendValue>();
+            Widget<UILabel>(friend, "Label");
+            Fill(friendButton, false);
             Resources.Register("FriendButton_Prefab", friend);
 
             GameObject bag = new GameObject("BagPrefab");
@@ -223,6 +259,7 @@ namespace Host
                 GameObject throwPoint = new GameObject("ThrowPoint");
                 throwPoint.tag = "GameController";
                 throwPoint.transform.position = new Vector3(0, 3.3f, 5);
+                Editor.Decorate(name);
 
                 GameObject tutorial = new GameObject("TutorialPanel");
                 tutorial.tag = "Tutorial";

@@ -56,10 +56,13 @@ namespace Host
             {
                 bool alert = label.GetComponentInParent<AlertBehavior>() != null || label.transform.parent.GetComponent<AlertPanel>() != null;
                 MenuButton button = label.transform.parent.GetComponent<MenuButton>();
-                text.AppendLine((alert ? "alert " : "label ") + (button != null ? button.buttonId + "/" : "") + label.name + ": " + label.text);
+                text.AppendLine((alert ? "alert " : "label ") + (button != null ? button.name + "/" : "") + label.name + ": " + label.text);
             }
             text.AppendLine("sprites: " + string.Join(", ", Visible<UISprite>().Where(s => !string.IsNullOrEmpty(s.spriteName) || s.fillAmount < 1)
                 .Select(s => s.name + "=" + s.spriteName + (s.fillAmount < 1 ? " (fill " + s.fillAmount.ToString("0.00") + ")" : ""))));
+            // Tinted widgets show their colour: the bag previews and the round's bag icons.
+            text.AppendLine("colours: " + string.Join(", ", Visible<UISprite>().Where(s => s.color != Color.white).Select(s => s.name + "=#" + Hex(s.color.r) + Hex(s.color.g) + Hex(s.color.b))));
+            text.AppendLine("textures: " + string.Join(", ", Visible<UITexture>().Where(t => t.mainTexture != null).Select(t => t.name + "=" + t.mainTexture.name)));
             BagToss toss = Object.FindObjectOfType<BagToss>();
             var bag = toss == null ? null : (GameObject)typeof(BagToss).GetField("currentItem", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(toss);
             if (bag != null && toss.enabled && toss.bagReady)
@@ -68,6 +71,11 @@ namespace Host
                 text.AppendLine("bag: " + (int)point.x + " " + (int)point.y);
             }
             return text.ToString();
+        }
+
+        static string Hex(float channel)
+        {
+            return ((int)System.Math.Round(Mathf.Clamp01(channel) * 255)).ToString("X2");
         }
 
         static string Say(UILabel label)
@@ -79,7 +87,8 @@ namespace Host
         {
             UIButton uiButton = button.GetComponent<UIButton>();
             string state = uiButton == null ? "" : (uiButton.isEnabled ? "" : " disabled") + (string.IsNullOrEmpty(uiButton.normalSprite) ? "" : " " + uiButton.normalSprite);
-            return button.buttonId + (state.Length > 0 ? " [" + state.Trim() + "]" : "");
+            string name = button.name == button.buttonId.ToString() ? "" : " " + button.name;
+            return button.buttonId + name + (state.Length > 0 ? " [" + state.Trim() + "]" : "");
         }
     }
 }

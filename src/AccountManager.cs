@@ -27,7 +27,7 @@ namespace lanvarex
             }
         }
 
-        public int SingleGamesWon { get; set; }
+        public int SingleGamesWon { get { return account.SingleGamesWon; } }
 
         void Awake()
         {

@@ -14,6 +14,7 @@ namespace lanvarex
 		{
 			Debug.Log( "[ralriro]Account Auth" );
 			this.accountManager = accountManager;
+			OnEnable();
 		}
 
 		public override void Login()

@@ -201,7 +201,7 @@ public class OMTLoadWaypointData_CSV_CS : MonoBehaviour {
 				
 			
 			if(waypointDataAllocation == WaypointDataAllocationMethods.Replace)
-				omtComponent.waypointGroups					= waypointDataLoaded;
+				omtComponent.waypointGroups					= new List<OMT_CS.WayPointsClass>(waypointDataLoaded);	//a copy: the next load clears waypointDataLoaded
 				
 			if(waypointDataAllocation == WaypointDataAllocationMethods.AddToStart)
 				omtComponent.waypointGroups.InsertRange(0,waypointDataLoaded);

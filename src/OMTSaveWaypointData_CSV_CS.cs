@@ -34,6 +34,8 @@ public class OMTSaveWaypointData_CSV_CS : MonoBehaviour
             // Cleared before the coroutines start so one tick gives exactly one export, even if a
             // save throws.
             saveDataNOW = false;
+            // A waypoint-only save must not write the settings left from an earlier save.
+            omtSettingsToWrite = "";
             if (dataToSave == DataSaveOptions.All || dataToSave == DataSaveOptions.OMTSettings)
             {
                 // Settings must start first. This coroutine fills omtSettingsToWrite before its
@@ -46,6 +48,11 @@ public class OMTSaveWaypointData_CSV_CS : MonoBehaviour
                 // Passes the tracker's own list, so the optional reverse below reorders the stored
                 // groups in place.
                 StartCoroutine(SaveWaypointData(omtComponent.waypointGroups));
+            }
+            else
+            {
+                // Settings only: the writer gets no groups, so the file holds the settings and an empty table.
+                StartCoroutine(SaveWaypointData(new List<OMT_CS.WayPointsClass>()));
             }
         }
 

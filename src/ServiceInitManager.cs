@@ -244,7 +244,7 @@ namespace lanvarex
            
             if (PlayFabAccount.IsLoggedIn && FaceBookAccount.IsLoggedIn && PlayFabAccount.Status == Status.Success)
             {
-                socialManager.PerformAction(PlayFabAction.GetFriendsList);
+                playfabManager.PerformAction(PlayFabAction.GetFriendsList);
             }
             if (PlayFabAccount.IsLoggedIn && PushNotificationManager.HasToken && PlayFabAccount.Status == Status.Success)
             {

@@ -10,14 +10,27 @@ namespace Tests
     /// </summary>
     public sealed class Player : IDisposable
     {
-        public readonly string Profile = Path.Combine(Path.GetTempPath(), "bagtoss-" + Guid.NewGuid().ToString("N"));
+        public readonly string Profile;
+
+        /// <summary>
+        /// A new player; the profile folder's name is also the device id.
+        /// </summary>
+        public Player(string name = null)
+        {
+            Profile = Path.Combine(Path.GetTempPath(), "bagtoss-" + (name ?? Guid.NewGuid().ToString("N")));
+        }
+
+        /// <summary>
+        /// The Backend the game talks to; none by default, so every service call fails.
+        /// </summary>
+        public BackendServer Backend;
 
         /// <summary>
         /// A profile that has launched once already, so the main menu opens instead of the tutorial.
         /// </summary>
-        public static Player Returning()
+        public static Player Returning(string name = null)
         {
-            var player = new Player();
+            var player = new Player(name);
             Directory.CreateDirectory(player.Profile);
             File.WriteAllText(Path.Combine(player.Profile, "prefs.json"), "{\"LoginCount\": 1}");
             return player;
@@ -26,7 +39,9 @@ namespace Tests
         public string Play(params string[] commands)
         {
             string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
-            var start = new ProcessStartInfo("dotnet", $"\"{host}\" --profile \"{Profile}\" --speed 0 --backend http://127.0.0.1:1 --relay 127.0.0.1:1 --seed 1")
+            // With a Backend the game runs at twice real time, so its answers arrive as they would.
+            string services = Backend == null ? "--speed 0 --backend http://127.0.0.1:1 --relay 127.0.0.1:1" : $"--speed 2 --backend {Backend.Url} --relay 127.0.0.1:{Backend.RelayPort}";
+            var start = new ProcessStartInfo("dotnet", $"\"{host}\" --profile \"{Profile}\" {services} --seed 1")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
