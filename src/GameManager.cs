@@ -204,6 +204,7 @@ namespace lanvarex
 
                     break;
 
+                case GameState.GamePrep:
                 case GameState.StartGame:
 
                     scoreManager = new ScoreManager();

@@ -88,6 +88,7 @@ namespace lanvarex
                     Debug.Log("[ralriro] Connecting to PHOTON pf id: " + PlayFabAccount.PlayFabId);
                 }, error =>
                 {
+                    uiManager.DialogueRequest(null);
                     evt = new PhotonEventArgs();
                     evt.EventType = PhotonEvent.ConnectError;
                     OnPhotonEvent(this, evt);
@@ -467,7 +468,8 @@ namespace lanvarex
         {
             Time.timeScale = 1f;
 
-            gameManager.SetGameState(GameState.GameOver);
+            if (gameManager.CurrentGame != null)
+                gameManager.SetGameState(GameState.GameOver);
 
             yield return new WaitForSeconds(3);
 

@@ -81,6 +81,7 @@ namespace Backend
                 ["GetPhotonAuthenticationToken"] = PhotonToken,
                 ["AndroidDevicePushNotificationRegistration"] = PushRegistration,
                 ["ExecuteCloudScript"] = CloudScript,
+                ["Notes"] = PushNotes,
             };
         }
 
@@ -89,6 +90,7 @@ namespace Backend
         {
             listener = new HttpListener();
             listener.Prefixes.Add(httpPrefix.TrimEnd('/') + "/Client/");
+            listener.Prefixes.Add(httpPrefix.TrimEnd('/') + "/Push/");
             listener.Start();
             new Thread(() =>
             {
@@ -126,7 +128,7 @@ namespace Backend
                 lock (gate)
                 {
                     Account caller = null;
-                    if (!method.StartsWith("Login"))
+                    if (!method.StartsWith("Login") && method != "Notes")
                     {
                         string ticket = context.Request.Headers["X-Authorization"];
                         string id;
@@ -386,6 +388,16 @@ namespace Backend
             return new JObject();
         }
 
+        // The push service's side of a device, POST /Push/Notes: hands over the notes waiting for the account that registered the token.
+        JObject PushNotes(Account _, JObject request)
+        {
+            string token = Required(request, "DeviceToken");
+            var owner = state.Accounts.FirstOrDefault(a => a.PushToken == token);
+            var notes = new JArray(owner == null ? new List<JObject>() : owner.Notes);
+            owner?.Notes.Clear();
+            return new JObject { ["Notes"] = notes };
+        }
+
         JObject CloudScript(Account caller, JObject request)
         {
             string function = (string)request["FunctionName"];
@@ -417,13 +429,8 @@ namespace Backend
                 var friend = state.Accounts.FirstOrDefault(a => a.PlayFabId == friendId);
                 if (friend == null)
                     throw new TitleError("AccountNotFound", "No account " + friendId, 404);
-                friend.Notes.Add(new JObject
-                {
-                    ["Title"] = args["title"],
-                    ["Message"] = args["message"],
-                    ["From"] = caller.PlayFabId,
-                    ["Time"] = DateTime.UtcNow
-                });
+                // The note is the push payload the device's messaging plug-in hands the game: "default" is the title, which names the inviting player.
+                friend.Notes.Add(new JObject { ["default"] = args["title"], ["message"] = args["message"], ["from"] = caller.PlayFabId });
                 log = "Note queued for " + friendId;
             }
             else

@@ -104,6 +104,7 @@ public static class PhotonNetwork
 		}
 		isConnected = isConnecting = false;
 		LeaveRoomLocally();
+		Debug.Log("[photon] disconnected");
 		inbox.Enqueue(new KeyValuePair<int, JObject>(s, new JObject { ["op"] = "_disconnected", ["room"] = wasInRoom }));
 	}
 
@@ -253,9 +254,11 @@ public static class PhotonNetwork
 
 	#region dispatch (main thread)
 
+	// A message that asks for a scene holds back those behind it until the scene has loaded on the next frame: on a phone the
+	// load outlasts the network's delay, so the other player's first messages never find the scene missing.
 	internal static void Service()
 	{
-		while (inbox.TryDequeue(out var item))
+		while (UnityEngine.SceneManagement.SceneManager.pending.Count == 0 && inbox.TryDequeue(out var item))
 		{
 			if (item.Key != session) continue;
 			try

@@ -32,7 +32,7 @@ namespace UnityEngine.SceneManagement
 		internal static readonly Dictionary<int, Info> info = new Dictionary<int, Info>();
 		internal static readonly List<(string name, Action build)> builders = new List<(string, Action)>();
 		static readonly List<Scene> loaded = new List<Scene>();
-		static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> pending = new List<(int, LoadSceneMode, AsyncOperation)>();
+		internal static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> pending = new List<(int, LoadSceneMode, AsyncOperation)>();
 		static Scene active;
 		static int nextId;
 		internal static Scene ddol;
