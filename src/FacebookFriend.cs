@@ -1,27 +1,13 @@
 namespace lanvarex
 {
     /// <summary>
-    /// One entry of the player's Facebook friend list, as me/friends returns it.
+    /// One entry of the player's Facebook friend list, as me/friends returns it: a FacebookPlayer's
+    /// id and name.
     /// </summary>
-    public class FacebookFriend
+    public class FacebookFriend : FacebookPlayer
     {
-        string id;
-        string name;
-
-        public FacebookFriend(string id, string name)
+        public FacebookFriend(string id, string name) : base(id, name)
         {
-            this.id = id;
-            this.name = name;
-        }
-
-        public string Id
-        {
-            get { return id; }
-        }
-
-        public string Name
-        {
-            get { return name; }
         }
     }
 }
