@@ -83,6 +83,7 @@ namespace lanvarex
 		private void OnEnable()
 		{
 			GPGManager.authenticationSucceededEvent += authenticationSucceededEvent;
+			GPGManager.userSignedOutEvent += userSignedOutEvent;
 			// Failure, license and sharing callbacks are subscribed with empty handlers, so those
 			// outcomes are ignored.
 			GPGManager.authenticationFailedEvent += ( error ) =>

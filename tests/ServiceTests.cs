@@ -96,13 +96,14 @@ namespace Tests
         {
             using Player player = Player.Returning();
             string screen = player.Play("wait 25", "click MainMenu_Settings", "click Settings_GameServices", "click Settings_Back", "click MainMenu_Account", "show",
-                "click Account_Achievements", "click Account_Leaderboards", "click Account_SignOut", "click Account_Back", "click MainMenu_Account", "show");
+                "click Account_Achievements", "click Account_Leaderboards", "click Account_SignOut", "show", "click Account_Back", "click MainMenu_Account", "show");
             string[] shows = screen.Split("menu: ");
             Assert.Contains("[play games] showing achievements", shows[0]);
             Assert.StartsWith("Account", shows[1]);
             Assert.Contains("label loggedInNameLabel: Player", shows[1]);
             Assert.Contains("[play games] showing leaderboards", shows[1]);
-            Assert.StartsWith("Main", shows[2]);
+            Assert.Contains("label loggedInNameLabel: Not logged in", shows[2]);
+            Assert.StartsWith("Main", shows[3]);
         }
 
         [Fact]
