@@ -288,8 +288,8 @@ namespace lanvarex
 			}
 
 
-			// Past maxInnings, sudden death ends the game on any lead, and a tie plays on.
-			if (ScoreManager.Inning > maxInnings && SuddenDeath) {
+			// Once maxInnings are played, sudden death ends the game on any lead, and a tie plays on.
+			if (ScoreManager.Inning >= maxInnings && SuddenDeath) {
 				if (startPlayerScore > otherPlayerScore || otherPlayerScore > startPlayerScore) {
 					return true;
 				}

@@ -161,8 +161,8 @@ namespace lanvarex
 			}
 
 			Debug.Log ("[ralriro] Inning: " + ScoreManager.Inning + " flag: " + SuddenDeath);
-			// Past maxInnings with sudden death on, any lead ends the game and a tie continues.
-			if (ScoreManager.Inning > maxInnings && SuddenDeath) {
+			// Once maxInnings are played with sudden death on, any lead ends the game and a tie continues.
+			if (ScoreManager.Inning >= maxInnings && SuddenDeath) {
 				if (firstPlayerScore > secondPlayerScore || secondPlayerScore > firstPlayerScore) {
 					return true;
 				}

@@ -38,11 +38,11 @@ namespace Tests
         }
 
         [Fact]
-        public void QuickMatchPastItsThreeInningsEndsOnAnyLeadAndPlaysOnATie()
+        public void QuickMatchAfterItsThreeInningsEndsOnAnyLeadAndPlaysOnATie()
         {
-            Assert.False(new RuleGame(GameMode.QuickMatch, 3, 5, 2).Completed());
-            Assert.True(new RuleGame(GameMode.QuickMatch, 4, 5, 2).Completed());
-            Assert.False(new RuleGame(GameMode.QuickMatch, 4, 5, 5).Completed());
+            Assert.False(new RuleGame(GameMode.QuickMatch, 2, 5, 2).Completed());
+            Assert.True(new RuleGame(GameMode.QuickMatch, 3, 5, 2).Completed());
+            Assert.False(new RuleGame(GameMode.QuickMatch, 3, 5, 5).Completed());
         }
 
         [Fact]
