@@ -91,6 +91,13 @@ namespace Host
                 output.WriteLine("[host] not a number in: " + line);
                 return true;
             }
+            catch (Exception ex)
+            {
+                // As Unity does with a script's exception: it goes to the log and the game goes on.
+                UnityEngine.Debug.LogException(ex);
+                output.WriteLine("[host] " + words[0] + " threw " + ex.GetType().Name + " (in the game's log)");
+                return true;
+            }
             Settle();
             return true;
         }

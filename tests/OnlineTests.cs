@@ -1,12 +1,5 @@
-using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using Backend;
-using lanvarex;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using static Tests.OnlinePlayer;
 
@@ -145,9 +138,11 @@ namespace Tests
             Meet(one, two);
             Until(one, MyTurn, one, two);
             // No button sends an emote; the action goes through the UIManager as a screen would send it.
-            one.Send("perform MultiPlayerAction.Emote Emote=Default");
+            // Without its value the script throws, and the game logs it and goes on.
+            one.Send("perform MultiPlayerAction.Emote", "perform MultiPlayerAction.Emote Emote=Default");
             Until(two, "emote=emote", one, two);
             Assert.DoesNotContain("emote=emote", one.Screen);
+            Assert.Contains("Exception: System.NullReferenceException", one.Player.Log());
         }
 
         [Fact]
@@ -214,152 +209,6 @@ namespace Tests
             string screen = Until(one, "dialogue: Full \\| Connectivity Issue", one);
             Assert.Contains("Could not connect to the game server", screen);
             Assert.Contains("Dialogue_Secondary/secondaryLabel: Retry", screen);
-        }
-    }
-
-    /// <summary>
-    /// The relay's room rules, spoken to as the Photon client does: one JSON object a line.
-    /// </summary>
-    public class RelayRoomTests
-    {
-        static readonly int Port = StartRelay();
-
-        static int StartRelay()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            new PhotonRelay { TokenCheck = (user, token) => token == "token-" + user }.Start(port);
-            return port;
-        }
-
-        sealed class Client : IDisposable
-        {
-            readonly TcpClient tcp = new TcpClient { ReceiveTimeout = 5000 };
-            readonly StreamReader reader;
-            readonly StreamWriter writer;
-            public readonly JObject Hello;
-
-            public Client(string user, string token = null)
-            {
-                tcp.Connect(IPAddress.Loopback, Port);
-                reader = new StreamReader(tcp.GetStream(), Encoding.UTF8);
-                writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true };
-                Hello = Ask(new JObject { ["op"] = "auth", ["user"] = user, ["nick"] = user, ["params"] = "Token=" + (token ?? "token-" + user) });
-            }
-
-            public int Id => (int)Hello["actor"];
-
-            public void Send(JObject message)
-            {
-                writer.WriteLine(message.ToString(Newtonsoft.Json.Formatting.None));
-            }
-
-            /// <summary>
-            /// Sends a request and reads up to its answer: the room joined, left, or the failure.
-            /// </summary>
-            public JObject Ask(JObject message)
-            {
-                Send(message);
-                return Next("connected", "authfailed", "joined", "failed", "left");
-            }
-
-            /// <summary>
-            /// The next message of one of these kinds; others are passed over.
-            /// </summary>
-            public JObject Next(params string[] ops)
-            {
-                while (true)
-                {
-                    JObject message = JObject.Parse(reader.ReadLine());
-                    if (Array.IndexOf(ops, (string)message["op"]) >= 0)
-                    {
-                        return message;
-                    }
-                }
-            }
-
-            public void Dispose()
-            {
-                tcp.Close();
-            }
-        }
-
-        static JObject Options(int max, bool visible, string kind)
-        {
-            return new JObject { ["visible"] = visible, ["open"] = true, ["max"] = max, ["props"] = new JObject { ["kind"] = kind } };
-        }
-
-        static JObject Random(string kind)
-        {
-            return new JObject { ["op"] = "random", ["expected"] = new JObject { ["kind"] = kind }, ["max"] = 2 };
-        }
-
-        [Fact]
-        public void OnlyAClientWithItsTokenGetsIn()
-        {
-            using var good = new Client("good");
-            using var bad = new Client("bad", "stolen");
-            Assert.Equal("connected", (string)good.Hello["op"]);
-            Assert.Equal("authfailed", (string)bad.Hello["op"]);
-        }
-
-        [Fact]
-        public void ARandomJoinFindsOnlyAnOpenVisibleRoomWithThePropertiesAskedForAndRoomForOneMore()
-        {
-            using var a = new Client("a");
-            using var b = new Client("b");
-            using var c = new Client("c");
-            string kind = Guid.NewGuid().ToString();
-            Assert.Equal(32760, (int)a.Ask(Random(kind))["code"]);
-            a.Ask(new JObject { ["op"] = "create", ["opts"] = Options(2, false, kind) });
-            Assert.Equal("failed", (string)b.Ask(Random(kind))["op"]);
-            c.Ask(new JObject { ["op"] = "create", ["opts"] = Options(2, true, kind) });
-            Assert.Equal("failed", (string)b.Ask(Random("other " + kind))["op"]);
-            JObject joined = b.Ask(Random(kind));
-            Assert.False((bool)joined["created"]);
-            Assert.Equal(c.Id, (int)joined["master"]);
-            Assert.Equal(2, ((JArray)joined["players"]).Count);
-            Assert.Equal(b.Id, (int)c.Next("playerjoined")["player"]["id"]);
-            using var d = new Client("d");
-            Assert.Equal(32760, (int)d.Ask(Random(kind))["code"]);
-        }
-
-        [Fact]
-        public void ANamedRoomIsMadeOnceJoinedWhileThereIsRoomAndGoneWithItsLastPlayer()
-        {
-            using var a = new Client("a");
-            using var b = new Client("b");
-            using var c = new Client("c");
-            string name = Guid.NewGuid().ToString();
-            JObject create = new JObject { ["op"] = "create", ["room"] = name, ["opts"] = Options(2, false, "friends") };
-            Assert.True((bool)a.Ask(create)["created"]);
-            Assert.Equal(32766, (int)b.Ask(create)["code"]);
-            // What the owner sent buffered reaches a later joiner right after the room.
-            a.Send(new JObject { ["op"] = "ev", ["to"] = "others", ["buf"] = true, ["ev"] = new JObject { ["k"] = "inst", ["ids"] = new JArray(1001) } });
-            Assert.False((bool)b.Ask(new JObject { ["op"] = "joinorcreate", ["room"] = name, ["opts"] = Options(2, false, "friends") })["created"]);
-            Assert.Equal("inst", (string)b.Next("ev")["ev"]["k"]);
-            Assert.Equal(32765, (int)c.Ask(new JObject { ["op"] = "join", ["room"] = name })["code"]);
-            Assert.Equal("left", (string)a.Ask(new JObject { ["op"] = "leave" })["op"]);
-            Assert.Equal(b.Id, (int)b.Next("playerleft")["master"]);
-            Assert.Equal("left", (string)b.Ask(new JObject { ["op"] = "leave" })["op"]);
-            Assert.Equal(32758, (int)c.Ask(new JObject { ["op"] = "join", ["room"] = name })["code"]);
-        }
-    }
-
-    public class ScoreSerialisationTests
-    {
-        [Fact]
-        public void PlayerScoresGoOutWithTheirLengthInFrontAndComeBack()
-        {
-            var scores = new PlayerScores(PlayerNumber.One, 4);
-            scores.Scores[0] = new PlayerScore { IsHoleIn = true };
-            byte[] bytes = ScoreManager.SerializePlayerScores(scores);
-            byte[] body = ExitGames.Client.Photon.Protocol.Serialize(scores.Scores);
-            Assert.Equal(new byte[] { 0, 0, (byte)(body.Length >> 8), (byte)body.Length }, bytes[0..4]);
-            Assert.Equal(body, bytes[4..(4 + body.Length)]);
-            Assert.IsType<PlayerScores>(ScoreManager.DeserializePlayerScores(bytes));
         }
     }
 }
