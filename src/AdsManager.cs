@@ -88,17 +88,25 @@ namespace lanvarex
                 AdMob.requestRewardBasedAd(AdmobAndroidRewardedId, AdmobIosRewardedId);
             }
 
-            // These handlers are added in Start and never removed, unlike the reward handler.
-            AdMob.failedToReceiveAdEvent += (obj) => {
-                Debug.Log("AdMob Banner failed to load");
-                // On each banner failure the banner is destroyed and requested again at once; the
-                // counter is only incremented.
-                adNetworkPriorityLevel++;
-                AdMob.destroyBanner();
-                showBannerAd();
-            };
+            // These handlers are added in Start; the banner failure one is removed in OnDestroy.
+            AdMob.failedToReceiveAdEvent += failedToReceiveAdEvent;
             AdMob.receivedAdEvent += () => {
             };
+        }
+
+        void OnDestroy()
+        {
+            AdMob.failedToReceiveAdEvent -= failedToReceiveAdEvent;
+        }
+
+        private void failedToReceiveAdEvent(string obj)
+        {
+            Debug.Log("AdMob Banner failed to load");
+            // On each banner failure the banner is destroyed and requested again at once; the
+            // counter is only incremented.
+            adNetworkPriorityLevel++;
+            AdMob.destroyBanner();
+            showBannerAd();
         }
 
         // Update is called once per frame
@@ -187,6 +195,8 @@ namespace lanvarex
             {
                 Debug.Log("Showing AdMob Interstitial");
                 AdMob.showRewardBasedAd();
+                // The next fallback.
+                AdMob.requestRewardBasedAd(AdmobAndroidRewardedId, AdmobIosRewardedId);
 
                 //reset timer
                 adTimer = 0.0f;

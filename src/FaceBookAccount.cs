@@ -70,6 +70,11 @@ namespace lanvarex
 
 		private void Awake()
 		{
+			// Added by the engine, the component gets no manager from the constructor.
+			if (SocialManager == null)
+			{
+				SocialManager = FindObjectOfType<SocialManager>();
+			}
 			Initialize();
 		}
 
@@ -112,9 +117,8 @@ namespace lanvarex
 				}
 				if (FB.IsLoggedIn)
 				{
-					// OnSocialEvent is invoked without a null check, so a subscriber must be
-					// attached before Awake triggers Initialize.
-					OnSocialEvent(this, new SocialEventArgs { EventType = SocialEvent.FacebookLoginSuccess });
+					// A component that awakes with the SDK ready has no subscriber yet.
+					OnSocialEvent?.Invoke(this, new SocialEventArgs { EventType = SocialEvent.FacebookLoginSuccess });
 				}
 			}
 			else
@@ -165,6 +169,13 @@ namespace lanvarex
 		{
 			FB.API("me?fields=id,name,first_name,last_name", HttpMethod.GET, (result) =>
 			{
+				// An error body (a network error, an expired token) holds no profile.
+				if (result.Error != null)
+				{
+					Debug.Log("[RALRIRO] GetMeInformation error " + result.Error);
+					return;
+				}
+
 				var response = result.RawResult;
 				var dict = Facebook.MiniJSON.Json.Deserialize(response) as Dictionary<string, object>;
 

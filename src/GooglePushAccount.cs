@@ -37,11 +37,7 @@ namespace lanvarex
 
 				// Subscribed after register is called; a success raised before this line would be
 				// missed and leave the token empty.
-				GoogleCloudMessagingManager.registrationSucceededEvent += ( regId ) =>
-				{
-					Debug.Log( "[ralriro] token received: " + regId );
-					pushToken = regId;
-				};
+				GoogleCloudMessagingManager.registrationSucceededEvent += registrationSucceededEvent;
 			}
 		}
 
@@ -93,6 +89,7 @@ namespace lanvarex
 		public override void Destroy()
 		{
 			GoogleCloudMessagingManager.notificationReceivedEvent -= notificationReceivedEvent;
+			GoogleCloudMessagingManager.registrationSucceededEvent -= registrationSucceededEvent;
 		}
 
 		public override void OnApplicationPause(bool pauseStatus)
@@ -102,6 +99,12 @@ namespace lanvarex
 			{
 				Prime31.GoogleCloudMessaging.checkForNotifications();
 			}
+		}
+
+		private void registrationSucceededEvent( string regId )
+		{
+			Debug.Log( "[ralriro] token received: " + regId );
+			pushToken = regId;
 		}
 
 		private void notificationReceivedEvent( Dictionary<string,object> dict )

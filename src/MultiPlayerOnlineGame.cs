@@ -327,7 +327,8 @@ namespace lanvarex
 				ScoreManager.Inning);
 
 			if (completeState.CompleteState.Won) {
-				int gamesWon = AccountManager.SingleGamesWon;
+				// The online wins, the PlayFab "win" statistic read at login.
+				int gamesWon = PlayFabAccount.Wins;
 				gamesWon++;
 				// The turn time constant is 10, the same as the Won10 threshold. Changing the turn
 				// length would also move this threshold.

@@ -238,7 +238,7 @@ namespace lanvarex
                
                 var evt = new PhotonEventArgs();
                 evt.EventType = PhotonEvent.JoinedRoomWithPlayer;
-                evt.PhotonPlayer = PhotonNetwork.playerList[0];
+                evt.PhotonPlayer = PhotonNetwork.otherPlayers[0];
                 evt.TypeOfGame = (GameType)xog;
                 evt.ModeOfGame = (GameMode)xxog;
                 evt.Scene = (SceneName)xsog;
@@ -438,7 +438,7 @@ namespace lanvarex
                     break;
                 case PhotonEvent.FailedToJoinInvitationRoom:
                     var fpparm = GameManager.GameParams as StartFacebookGameParams;
-                        PhotonMessage(string.Format(LocalizationText.GetText("PhotonFailedToJoinInvitationRoom"), fpparm.InvitedPlayer.Name));
+                        PhotonMessage(string.Format(LocalizationText.GetText("PhotonFailedToJoinInvitationRoom"), fpparm.InvitingPlayer.Name));
 
                     RALRIROAnalytics.Event(RCSAEvent.FailedInviteJoin, GameType.Online);
                     break;

@@ -59,7 +59,7 @@ namespace lanvarex
 			pushAccount.Update();
 		}
 
-		void Destroy()
+		void OnDestroy()
 		{
 			pushAccount.Destroy();
 		}

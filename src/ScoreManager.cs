@@ -201,6 +201,8 @@ namespace lanvarex
 			
 			offset += scoreBytes.Length;
 			
+			customobject.Scores = (PlayerScore[])Protocol.Deserialize( scoreBytes );
+			
 			return customobject;
 		}
 	}

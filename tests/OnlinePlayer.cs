@@ -21,14 +21,17 @@ namespace Tests
         // The host answers an unknown command at once, so this line marks the end of the screen before it.
         const string EndOfScreen = "end-of-screen";
 
-        public readonly Player Player = Player.Returning();
+        public readonly Player Player;
+        // Every line the game printed, the lines between screens too.
+        public readonly StringBuilder Printed = new StringBuilder();
         readonly string arguments;
         Process process;
         readonly StringBuilder screen = new StringBuilder();
         readonly SemaphoreSlim screens = new SemaphoreSlim(0);
 
-        public OnlinePlayer(BackendServer backend, int seed, string facebook = null)
+        public OnlinePlayer(BackendServer backend, int seed, string facebook = null, string name = null)
         {
+            Player = Player.Returning(name);
             if (facebook != null)
             {
                 File.WriteAllText(Path.Combine(Player.Profile, "facebook.json"), facebook);
@@ -111,6 +114,7 @@ namespace Tests
             {
                 return;
             }
+            Printed.AppendLine(line);
             if (line.StartsWith("menu: "))
             {
                 screen.Clear();

@@ -97,11 +97,14 @@ namespace Tests
         [Fact]
         public void ARematchStartsWhenBothAskAndTheOtherIsToldWhenOneDoes()
         {
-            using var backend = new BackendServer();
-            using var one = new OnlinePlayer(backend, 1);
+            // The first has won nine online games, so this win is its tenth.
+            string name = "nine-" + System.Guid.NewGuid().ToString("N");
+            using var backend = new BackendServer("{\"Accounts\":[{\"PlayFabId\":\"00000000000000AB\",\"DeviceIds\":[\"bagtoss-" + name + "\"],\"Statistics\":{\"win\":9}}],\"NextId\":1}");
+            using var one = new OnlinePlayer(backend, 1, name: name);
             using var two = new OnlinePlayer(backend, 2);
             Meet(one, two);
             PlayOut(one, two);
+            Assert.Contains("achievement unlocked: YOUR_ACHIEVEMENT_ID_WON_10", one.Printed.ToString());
             one.Send("click EndGame_Rematch");
             Assert.Contains("menu: EndGame", Until(two, "alert messageLabel: Opponent has requested a rematch.", one, two));
             two.Send("click EndGame_Rematch");

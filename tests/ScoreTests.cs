@@ -38,6 +38,20 @@ namespace Tests
             Assert.Equal(0, scores.TotalHoleInCount);
         }
 
+        [Fact]
+        public void ScoresSentToTheOtherPlayerReadBackAsSent()
+        {
+            var scores = new PlayerScores(PlayerNumber.One, 2);
+            scores.Scores[0] = Bag(true, false, multiplier: 2);
+
+            var read = (PlayerScores)ScoreManager.DeserializePlayerScores(ScoreManager.SerializePlayerScores(scores));
+
+            Assert.Equal(2, read.Scores.Length);
+            Assert.True(read.Scores[0].IsHoleIn);
+            Assert.Equal(2, read.Scores[0].Multiplier);
+            Assert.Null(read.Scores[1]);
+        }
+
         static ScoreManager Inning(int first, int second)
         {
             var manager = new ScoreManager();

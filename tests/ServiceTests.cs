@@ -77,7 +77,8 @@ namespace Tests
             player.Backend = other.Backend = backend;
             FacebookUser(player, "1001", "Ann Lee", "1002", "Ben Ray");
             string screen = player.Play("wait 8", "click MainMenu_Settings", "click Settings_FaceBook", "wait 6", "show", "click Settings_Back", "show",
-                "click MainMenu_Settings", "click Settings_FaceBook", "show", "click Dialogue_Secondary", "wait 2", "show");
+                "click MainMenu_Settings", "click Settings_FaceBook", "show", "click Dialogue_Secondary", "wait 2", "show",
+                "perform SocialAction.LoginSuccess", "wait 2");
             string[] shows = screen.Split("menu: ");
             Assert.Contains("label facebookStatusLabel: Connected", shows[1]);
             Assert.Contains("label accountLabel: Ann Lee", shows[2]);
@@ -86,6 +87,9 @@ namespace Tests
             Assert.Contains("label facebookStatusLabel: Log in", shows[4]);
             Assert.Contains("\"FacebookId\": \"1001\"", File.ReadAllText(backend.State));
             Assert.Contains("[ralriro] friend list 1 1002 Ben Ray", player.Log());
+            // Logged out, the profile request fails as with an expired token.
+            Assert.Contains("GetMeInformation error An active access token", player.Log());
+            Assert.DoesNotContain("Exception", player.Log());
 
             FacebookUser(other, "1001", "Ann Lee", "1002", "Ben Ray");
             Assert.Contains("dialogue: Full | Link Account", other.Play("wait 8", "click MainMenu_Settings", "click Settings_FaceBook", "wait 6", "show"));
