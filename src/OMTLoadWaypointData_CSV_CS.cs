@@ -163,12 +163,14 @@ public class OMTLoadWaypointData_CSV_CS : MonoBehaviour {
 				List<Vector3>  waypointGroupScaleSaved 			= new List<Vector3>();
 				List<float>  waypointGroupTimeStampSaved 		= new List<float>();
 	
-				// Line 0 is the rest of the '*' line and is skipped; every later line, including
-				// an empty one, must carry all 14 fields or parsing throws.
+				// Line 0 is the rest of the '*' line and is skipped; every later line that is not
+				// empty must carry all 14 fields or parsing throws.
 				waypointdata									= waypointsGroup[i].Split ("\n"[0]);					//splits each group into its waypoint lines
 			
 				for(int j = 1; j < waypointdata.Length; j++)
 				{
+					if(waypointdata[j].Trim() == "")
+						continue;		//a line break before the next '*' or the end of the file leaves an empty line
 					waypointdataElements						= waypointdata[j].Split (";"[0]);						//splits waypoint data into waypointdata array - id, active, total, position x,y,z, rotation x,y,z,w, scale x,y,z, timestamp
 					// id, active flag and total are repeated on every line, and the last line's
 					// values are kept.

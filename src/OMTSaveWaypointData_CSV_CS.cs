@@ -45,8 +45,7 @@ public class OMTSaveWaypointData_CSV_CS : MonoBehaviour
 
             if (dataToSave == DataSaveOptions.All || dataToSave == DataSaveOptions.WaypointData)
             {
-                // Passes the tracker's own list, so the optional reverse below reorders the stored
-                // groups in place.
+                // Passes the tracker's own list; the optional reverse below works on a copy of it.
                 StartCoroutine(SaveWaypointData(omtComponent.waypointGroups));
             }
             else
@@ -173,7 +172,8 @@ public class OMTSaveWaypointData_CSV_CS : MonoBehaviour
     {
         if (reverseWaypointGroupOrder)
         {
-            // Reverses in place, so each save with this flag set flips the stored order again.
+            // Reverses a copy, so the tracker's stored order stays as it is.
+            waypointGroups = new List<OMT_CS.WayPointsClass>(waypointGroups);
             waypointGroups.Reverse();
         }
 

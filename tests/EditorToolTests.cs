@@ -23,7 +23,8 @@ namespace Tests
         public void SavingWritesTheSettingsBlockAndTheWaypointTable()
         {
             using Player player = Player.Returning();
-            player.Play(Groups(player, Save + "reverseWaypointGroupOrder true", Save + "saveDataNOW true"));
+            string screen = player.Play(Groups(player, Save + "reverseWaypointGroupOrder true", Save + "saveDataNOW true", "fields WaypointTools OMT_CS"));
+            Assert.Contains("waypointGroups: 2 groups; A active 2: (1.0, 2.0, 3.0) (4.0, 5.0, 6.0); B ", screen);
             string file = File.ReadAllText(Path.Combine(player.Profile, "Waypoint Data.csv"));
             Assert.Contains(";saved notes;#\n\n\n\n\nWaypoint Group ID;", file);
             Assert.Contains("*\nB;False;1;7;8;9;0;0;0;1;1;1;1;", file);
@@ -51,12 +52,15 @@ namespace Tests
         public void LoadingReadsASavedFileBackWithItsGroupsInactiveAndTheTotalsRecounted()
         {
             using Player player = Player.Returning();
+            File.WriteAllText(Path.Combine(player.Profile, "hand.csv"), "Waypoint Group ID;*\nD;True;1;1;2;3;0;0;0;1;1;1;1;0;\n*\nE;True;1;7;8;9;0;0;0;1;1;1;1;0;\n");
             string screen = player.Play(Groups(player, Save + "saveDataNOW true", Omt + "notes changed", Omt + "waypointGroups C True 0,0,0",
                 Load + "fileName Waypoint Data.csv", Load + "loadDataNow true", "fields WaypointTools OMT_CS",
-                Load + "fileName missing.csv", Load + "loadDataNow true"));
+                Load + "fileName missing.csv", Load + "loadDataNow true",
+                Load + "fileName hand.csv", Load + "loadMethod Waypoints", Load + "loadDataNow true", "fields WaypointTools OMT_CS"));
             Assert.Contains("waypointGroups: 2 groups; A inactive 2: (1.0, 2.0, 3.0) (4.0, 5.0, 6.0); B inactive 1: (7.0, 8.0, 9.0)", screen);
             Assert.Contains("notes: saved notes", screen);
             Assert.Contains("waypointCountCurrentTotal: 3", screen);
+            Assert.Contains("waypointGroups: 2 groups; D inactive 1: (1.0, 2.0, 3.0); E inactive 1: (7.0, 8.0, 9.0)\n", screen);
             Assert.Contains("File not found! - " + player.Profile + "/missing.csv", player.Log());
             Assert.DoesNotContain("Exception", player.Log());
         }
