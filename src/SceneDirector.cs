@@ -27,6 +27,11 @@ namespace lanvarex
 			SceneManager.sceneLoaded += OnGameSceneLoaded;
 		}
 		
+		void OnDestroy ()
+		{
+			SceneManager.sceneLoaded -= OnGameSceneLoaded;
+		}
+		
 		// Update is called once per frame
 		void Update ()
 		{

@@ -219,9 +219,11 @@ namespace lanvarex
 						ScoreManager.Inning);
 				}
 			} else {
-				// This counter goes up after every game against the AI, win or lose.
-				RALRIROCore.GamesWon++;
-				PlayerPrefs.SetInt ("GamesWon", RALRIROCore.GamesWon);
+				// This counter goes up only after a game won against the AI.
+				if (completeState.CompleteState.Won) {
+					RALRIROCore.GamesWon++;
+					PlayerPrefs.SetInt ("GamesWon", RALRIROCore.GamesWon);
+				}
 				completeState.CompleteState.GameCompleteStats (player1Score, 
 					player1Scores.TotalHoleInCount, 
 					player1Scores.TotalOnBoardCount, 

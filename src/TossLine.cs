@@ -17,6 +17,9 @@ namespace lanvarex
 
         private VectorLine line;
 
+        // The fixed line drawn at the start of a drag
+        private VectorLine dragLine;
+
         // Colors for the throw line
         private Color VALID_DISTANCE_COLOR = Color.green;
         private Color TOO_LARGE_COLOR = Color.red;
@@ -125,14 +128,14 @@ namespace lanvarex
         }
 
         /// <summary>
-        /// Clears the aiming line, then draws a separate line that is not kept in the line field,
-        /// so Reset does not remove it.
+        /// Clears the aiming line, then draws a separate line that is not kept in the line field;
+        /// the next Reset removes it too.
         /// </summary>
         public void OnDraggingStart()
         {
             Reset();
 
-            VectorLine.SetLine(TOO_SMALL_COLOR, new Vector2[] {
+            dragLine = VectorLine.SetLine(TOO_SMALL_COLOR, new Vector2[] {
                 new Vector2(0f, 0f), new Vector2(200, 200)
             });
         }
@@ -145,6 +148,7 @@ namespace lanvarex
             {
                 VectorLine.Destroy(ref line);
             }
+            VectorLine.Destroy(ref dragLine);
         }
 
         // Returns true if there is a valid VectorLine, indicating that

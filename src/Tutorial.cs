@@ -98,13 +98,13 @@ namespace lanvarex
             // the player is complete after an entire round
             bool returnValue = BagManager.HasBagsLeft(CurrentPlayer);
 
-            // The player is switched before the end check, so CurrentPlayer != startingPlayer
-            // means player one just threw.
+            // The player is switched before the end check, so CurrentPlayer == startingPlayer
+            // means player two just threw.
             SwitchPlayer();
 
-            // The end comes when player one has just thrown with no bags left, which ends the
-            // tutorial after that player's last bag.
-            if (CurrentPlayer != startingPlayer && !returnValue)
+            // The end comes when player two has just thrown with no bags left, which ends the
+            // tutorial after both players' last bags.
+            if (CurrentPlayer == startingPlayer && !returnValue)
             {
                 // Dismiss educational dialogue
                 UIManager.DialogueRequest(null);

@@ -29,6 +29,16 @@ namespace Tests
         }
 
         [Fact]
+        public void SinglePlayerLostAgainstTheComputerIsNotCountedAsAWin()
+        {
+            using Player player = Player.Returning();
+            string screen = player.Play(Player.Start("SinglePlayer_SinglePlayer").Concat(Enumerable.Repeat(new[] { "swipe 359 291 700 728", "wait 12" }, 20).SelectMany(c => c))
+                .Concat(new[] { "show" }).ToArray());
+            Assert.Contains("label Winning_Label: You Lose!", screen);
+            Assert.DoesNotContain("\"GamesWon\"", player.Prefs());
+        }
+
+        [Fact]
         public void PassAndPlayEndsWithOneOfTheTwoPlayersWinning()
         {
             using Player player = Player.Returning();
@@ -56,9 +66,10 @@ namespace Tests
         {
             using var player = new Player();
             string screen = player.Play("wait 30", "show", "swipe 359 291 359 728", "wait 3.5", "show", "wait 6", "show", "tap 359 291", "swipe 359 291 359 728", "wait 9", "show",
-                "tap 359 291", "swipe 359 291 359 728", "wait 9", "show", "swipe 359 291 359 728", "wait 9", "show");
+                "tap 359 291", "swipe 359 291 359 728", "wait 9", "show", "swipe 359 291 359 728", "wait 3.5", "show", "wait 9", "show");
             string[] prompts = Regex.Matches(screen, "dialogue: \\w+ \\| ([^|\n]*?)!? \\|").Select(m => m.Groups[1].Value).ToArray();
-            Assert.Equal(new[] { "Welcome", "Opponent Turn", "Wind direction", "Throw type", "Bag scores", "Initial Login" }, prompts);
+            // The computer throws its last bag before the tutorial ends.
+            Assert.Equal(new[] { "Welcome", "Opponent Turn", "Wind direction", "Throw type", "Bag scores", "Bag scores", "Initial Login" }, prompts);
 
             screen = player.Play("wait 30", "show");
             Assert.Contains("menu: Main; showing: Ticker, Main", screen);

@@ -117,7 +117,7 @@ namespace lanvarex.ui
                 foreach (GameObject a in alertQueue)
                 {
                     a.GetComponent<AlertBehavior>().visiblePosition = new Vector3(0f, offSet + (62 * count), 0f);
-                    a.transform.localPosition = new Vector3(20f, offSet + (62 * count), 0f);
+                    a.transform.localPosition = new Vector3(0f, offSet + (62 * count), 0f);
                     count++;
                 }
 

@@ -490,7 +490,14 @@ namespace lanvarex.ui
                 {
                     //PLAIN
                     case 0:
-                        boardSurface.GetComponent<Renderer>().material = matPLAIN;
+                        try
+                        {
+                            boardSurface.GetComponent<Renderer>().material = matPLAIN;
+                        }
+                        catch (Exception e)
+                        {
+                            RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.white);
+                        }
                         boardShade = 0.0f;
                         boardColor = 0.636f;
 

@@ -127,8 +127,8 @@ namespace lanvarex.ui
             }
 
             // The Contains check keeps a menu from being stacked twice when it is revisited.
-            // noHistory menus are never returned to.
-            if (!backNavigation && !currentActiveMenu.noHistory && !history.Contains(currentActiveMenu))
+            // noHistory menus are never returned to, and a flyout leaves the current menu open.
+            if (!backNavigation && !nextActiveMenu.flyOut && !currentActiveMenu.noHistory && !history.Contains(currentActiveMenu))
             {
                 history.Push(currentActiveMenu);
             }
