@@ -32,7 +32,7 @@ namespace Tests
         public void SinglePlayerLostAgainstTheComputerIsNotCountedAsAWin()
         {
             using Player player = Player.Returning();
-            string screen = player.Play(Player.Start("SinglePlayer_SinglePlayer").Concat(Enumerable.Repeat(new[] { "swipe 359 291 700 728", "wait 12" }, 20).SelectMany(c => c))
+            string screen = player.Play(Player.Start("SinglePlayer_SinglePlayer").Concat(Player.Throws(20, 12, "700 728"))
                 .Concat(new[] { "show" }).ToArray());
             Assert.Contains("label Winning_Label: You Lose!", screen);
             Assert.DoesNotContain("\"GamesWon\"", player.Prefs());

@@ -73,14 +73,15 @@ namespace Tests
         }
 
         /// <summary>
-        /// The same throw, a swipe up from the ready bag that reaches the hole, again and again.
+        /// The same throw, a swipe up from the ready bag that reaches the hole (or ends at the given
+        /// point), again and again.
         /// </summary>
-        public static string[] Throws(int count, int wait)
+        public static string[] Throws(int count, int wait, string to = "359 728")
         {
             var commands = new System.Collections.Generic.List<string>();
             for (int i = 0; i < count; i++)
             {
-                commands.Add("swipe 359 291 359 728");
+                commands.Add("swipe 359 291 " + to);
                 commands.Add("wait " + wait);
             }
             return commands.ToArray();
