@@ -99,7 +99,7 @@ namespace lanvarex
             AdMob.failedToReceiveAdEvent -= failedToReceiveAdEvent;
         }
 
-        private void failedToReceiveAdEvent(string obj)
+        private void failedToReceiveAdEvent(string error)
         {
             Debug.Log("AdMob Banner failed to load");
             // On each banner failure the banner is destroyed and requested again at once; the
@@ -172,10 +172,10 @@ namespace lanvarex
 
             // Interval in seconds from PlayerPrefs, default 180; a non-numeric value makes
             // float.Parse throw.
-            float cpoachadfreq = float.Parse(PlayerPrefs.GetString("SECONDS_BETWEEN_ADS", "180"));
-            Debug.Log("adTimer: " + adTimer.ToString() + " SECONDS_BETWEEN_ADS: " + cpoachadfreq.ToString());
+            float secondsBetweenAds = float.Parse(PlayerPrefs.GetString("SECONDS_BETWEEN_ADS", "180"));
+            Debug.Log("adTimer: " + adTimer.ToString() + " SECONDS_BETWEEN_ADS: " + secondsBetweenAds.ToString());
             // E.g. with 180, an ad is allowed once adTimer reaches 180 since the last shown one.
-            if (adTimer < cpoachadfreq)
+            if (adTimer < secondsBetweenAds)
             {
                 Debug.Log("adTimer is less than SECONDS_BETWEEN_ADS");
                 return;

@@ -283,10 +283,10 @@ namespace lanvarex
                         PhotonNetwork.playerName = PlayFabAccount.PlayFabDisplayName;
                     }
 
-                    StartFacebookGameParams startFacebookGameParams1 = stateParams as StartFacebookGameParams;
+                    StartFacebookGameParams facebookGameParams = stateParams as StartFacebookGameParams;
 
-                    startFacebookGameParams1.GameRules = RuleFactory.CreateRules(startFacebookGameParams1.ModeOfGame);
-                    gameParams = startFacebookGameParams1;
+                    facebookGameParams.GameRules = RuleFactory.CreateRules(facebookGameParams.ModeOfGame);
+                    gameParams = facebookGameParams;
 
                     multiPlayerManager.CreateMatch();
 

@@ -61,12 +61,12 @@ namespace lanvarex
 			// should check CheckToken first.
 			if( pushToken != null )
 			{
-				AndroidDevicePushNotificationRegistrationRequest ndpnrr = new AndroidDevicePushNotificationRegistrationRequest();
-				ndpnrr.DeviceToken = pushToken;
-				ndpnrr.SendPushNotificationConfirmation = false;
+				AndroidDevicePushNotificationRegistrationRequest request = new AndroidDevicePushNotificationRegistrationRequest();
+				request.DeviceToken = pushToken;
+				request.SendPushNotificationConfirmation = false;
 
 				PlayFabClientAPI.AndroidDevicePushNotificationRegistration(
-					ndpnrr,
+					request,
 					( res ) => 
 					{
 						Debug.Log( "RESULT: " + res );

@@ -219,10 +219,10 @@ namespace lanvarex
 
             var room = PhotonNetwork.room;
             var roomProps = room.customProperties;
-            roomProps.TryGetValue("tog", out var xog);
-            roomProps.TryGetValue("mog", out var xxog);
-            roomProps.TryGetValue("sog", out var xsog);
-            Debug.Log("[ralriro] Joined Room TypeOfGame: " + (GameType)xog + " modeofgame: " + (GameMode)xxog + " scene: " + (SceneName)xsog);
+            roomProps.TryGetValue("tog", out var typeOfGame);
+            roomProps.TryGetValue("mog", out var modeOfGame);
+            roomProps.TryGetValue("sog", out var sceneOfGame);
+            Debug.Log("[ralriro] Joined Room TypeOfGame: " + (GameType)typeOfGame + " modeofgame: " + (GameMode)modeOfGame + " scene: " + (SceneName)sceneOfGame);
 
             if (PhotonNetwork.playerList.Length <= 1)
             {
@@ -239,9 +239,9 @@ namespace lanvarex
                 var evt = new PhotonEventArgs();
                 evt.EventType = PhotonEvent.JoinedRoomWithPlayer;
                 evt.PhotonPlayer = PhotonNetwork.otherPlayers[0];
-                evt.TypeOfGame = (GameType)xog;
-                evt.ModeOfGame = (GameMode)xxog;
-                evt.Scene = (SceneName)xsog;
+                evt.TypeOfGame = (GameType)typeOfGame;
+                evt.ModeOfGame = (GameMode)modeOfGame;
+                evt.Scene = (SceneName)sceneOfGame;
 
                 OnPhotonEvent(this, evt);
             }
@@ -412,18 +412,18 @@ namespace lanvarex
                     SetMultiPlayerNames(PhotonNetwork.playerName, e.PhotonPlayer.NickName);
 
                     var room = PhotonNetwork.room;
-                    var roogameProps = room.customProperties;
-                    roogameProps.TryGetValue("tog", out var rxog);
-                    roogameProps.TryGetValue("mog", out var rxxog);
-                    roogameProps.TryGetValue("sog", out var rxsog);
+                    var roomProps = room.customProperties;
+                    roomProps.TryGetValue("tog", out var typeOfGame);
+                    roomProps.TryGetValue("mog", out var modeOfGame);
+                    roomProps.TryGetValue("sog", out var sceneOfGame);
 
                     gameManager.SetGameState(GameState.GamePrep, new StartGameParams 
                     {
                         StartingPlayer = PlayerNumber.One,
 
-                        TypeOfGame = (GameType)rxog,
-                        ModeOfGame = (GameMode)rxxog,
-                        Scene = (SceneName)rxsog,
+                        TypeOfGame = (GameType)typeOfGame,
+                        ModeOfGame = (GameMode)modeOfGame,
+                        Scene = (SceneName)sceneOfGame,
                         LocalPlayerNumber = PlayerNumber.One
 
                     });

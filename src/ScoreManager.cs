@@ -161,17 +161,17 @@ namespace lanvarex
 		{
 			PlayerScores playerScores = (PlayerScores)customobject;
 			
-			byte[] countryLength = Protocol.Serialize( playerScores.Scores );
+			byte[] scoreBytes = Protocol.Serialize( playerScores.Scores );
 			
-			byte[] valueBytes = new byte[countryLength.Length + 8];
+			byte[] valueBytes = new byte[scoreBytes.Length + 8];
 			
 			int offset = 0;
 			
-			Protocol.Serialize( countryLength.Length, valueBytes, ref offset );
+			Protocol.Serialize( scoreBytes.Length, valueBytes, ref offset );
 			
-			Array.Copy( countryLength, 0, valueBytes, offset, countryLength.Length );
+			Array.Copy( scoreBytes, 0, valueBytes, offset, scoreBytes.Length );
 			
-			offset += countryLength.Length;
+			offset += scoreBytes.Length;
 			
 			return valueBytes;
 		}
@@ -187,17 +187,17 @@ namespace lanvarex
 				return customobject;
 			}
 			
-			int countryLength;
-			Protocol.Deserialize( out countryLength, objectBytes, ref offset );
+			int scoreLength;
+			Protocol.Deserialize( out scoreLength, objectBytes, ref offset );
 			
-			if( countryLength < 0 || countryLength > objectBytes.Length - offset )
+			if( scoreLength < 0 || scoreLength > objectBytes.Length - offset )
 			{
 				return customobject;
 			}
 			
-			byte[] scoreBytes = new byte[countryLength];
+			byte[] scoreBytes = new byte[scoreLength];
 			
-			Array.Copy( objectBytes, offset, scoreBytes, 0, countryLength );
+			Array.Copy( objectBytes, offset, scoreBytes, 0, scoreLength );
 			
 			offset += scoreBytes.Length;
 			

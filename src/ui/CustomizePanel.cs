@@ -46,7 +46,7 @@ namespace lanvarex.ui
         /// <summary>
         /// Lazily built, shared by every instance; see getStringToInt.
         /// </summary>
-        static Dictionary<string, int> vc = null;
+        static Dictionary<string, int> boardIndexes = null;
 
         /***************************************************
          *  Functional methods
@@ -406,8 +406,8 @@ namespace lanvarex.ui
         static Dictionary<string, int> getStringToInt()
         {
             // Keys are upper-case because updateBoardAndBag upper-cases the name before lookup.
-            if (vc == null)
-                vc = new Dictionary<string, int> {
+            if (boardIndexes == null)
+                boardIndexes = new Dictionary<string, int> {
         { "PLAIN", 0 },
         { "ACO", 1 },
         { "*RALRIRO", 2 },
@@ -418,7 +418,7 @@ namespace lanvarex.ui
         { "MERICA", 7 },
         { "BLACKANDRED", 8 }
     };
-            return vc;
+            return boardIndexes;
         }
         /// <summary>
         /// Marks a board as the one in use; with updateBags true it also applies its surface and
@@ -471,10 +471,10 @@ namespace lanvarex.ui
         {
             name = name.ToUpper();
 
-            float boardShade = 0f;
-            float boardColor = 0f;
-            float cornholeShade = 0f;
-            float cornholeColor = 0f;
+            float player1Color = 0f;
+            float player1Shade = 0f;
+            float player2Color = 0f;
+            float player2Shade = 0f;
 
             if (!initialize)
             {
@@ -498,11 +498,11 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.white);
                         }
-                        boardShade = 0.0f;
-                        boardColor = 0.636f;
+                        player1Color = 0.0f;
+                        player1Shade = 0.636f;
 
-                        cornholeShade = 0.636f;
-                        cornholeColor = 0.636f;
+                        player2Color = 0.636f;
+                        player2Shade = 0.636f;
                         break;
 
                     //ACO
@@ -517,11 +517,11 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.red);
                         }
-                        boardShade = 0.59f;
-                        boardColor = 0.98f;
+                        player1Color = 0.59f;
+                        player1Shade = 0.98f;
 
-                        cornholeShade = 0.97f;
-                        cornholeColor = 0.89f;
+                        player2Color = 0.97f;
+                        player2Shade = 0.89f;
                         break;
 
                     //*RALRIRO
@@ -534,11 +534,11 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.red);
                         }
-                        boardShade = 0.039f;
-                        boardColor = 0.97f;
+                        player1Color = 0.039f;
+                        player1Shade = 0.97f;
 
-                        cornholeShade = 1f;
-                        cornholeColor = 0.0f;
+                        player2Color = 1f;
+                        player2Shade = 0.0f;
                         break;
 
                     //ARROWS
@@ -551,11 +551,11 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.white);
                         }
-                        boardShade = 0.039f;
-                        boardColor = 0.97f;
+                        player1Color = 0.039f;
+                        player1Shade = 0.97f;
 
-                        cornholeShade = 1f;
-                        cornholeColor = 0.0f;
+                        player2Color = 1f;
+                        player2Shade = 0.0f;
                         break;
 
                     //HD
@@ -568,11 +568,11 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.white);
                         }
-                        boardShade = 0.039f;
-                        boardColor = 0.97f;
+                        player1Color = 0.039f;
+                        player1Shade = 0.97f;
 
-                        cornholeShade = 1f;
-                        cornholeColor = 0.0f;
+                        player2Color = 1f;
+                        player2Shade = 0.0f;
                         break;
 
                     //BLUEFLAME
@@ -585,11 +585,11 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.white);
                         }
-                        boardShade = 0.592f;
-                        boardColor = 0.36f;
+                        player1Color = 0.592f;
+                        player1Shade = 0.36f;
 
-                        cornholeShade = 1f;
-                        cornholeColor = 1f;
+                        player2Color = 1f;
+                        player2Shade = 1f;
                         break;
 
                     //CAMO
@@ -602,11 +602,11 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.white);
                         }
-                        boardShade = 0.039f;
-                        boardColor = 0.97f;
+                        player1Color = 0.039f;
+                        player1Shade = 0.97f;
 
-                        cornholeShade = 1f;
-                        cornholeColor = 0.0f;
+                        player2Color = 1f;
+                        player2Shade = 0.0f;
                         break;
 
                     //MERICA
@@ -619,11 +619,11 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.white);
                         }
-                        boardShade = 0.983f;
-                        boardColor = 0.7f;
+                        player1Color = 0.983f;
+                        player1Shade = 0.7f;
 
-                        cornholeShade = 0.592f;
-                        cornholeColor = 0.36f;
+                        player2Color = 0.592f;
+                        player2Shade = 0.36f;
                         break;
 
                     //BLACKANDRED
@@ -636,11 +636,11 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.white);
                         }
-                        boardShade = 0.983f;
-                        boardColor = 0.7f;
+                        player1Color = 0.983f;
+                        player1Shade = 0.7f;
 
-                        cornholeShade = 1f;
-                        cornholeColor = 0.0f;
+                        player2Color = 1f;
+                        player2Shade = 0.0f;
                         break;
 
                     //NO MATCH
@@ -653,19 +653,17 @@ namespace lanvarex.ui
                         {
                             RALRIROUtils.Log("Could not find board Surface: " + e.Message, RALRIROColor.white);
                         }
-                        boardShade = 0.0f;
-                        boardColor = 0.636f;
+                        player1Color = 0.0f;
+                        player1Shade = 0.636f;
 
-                        cornholeShade = 0.636f;
-                        cornholeColor = 0.636f;
+                        player2Color = 0.636f;
+                        player2Shade = 0.636f;
                         break;
                 }
 
-                // The four values feed setBagsForBoard as colour and shade for each team, despite
-                // the local names.
                 if (setBags)
                 {
-                    setBagsForBoard(boardShade, boardColor, cornholeShade, cornholeColor);
+                    setBagsForBoard(player1Color, player1Shade, player2Color, player2Shade);
                 }
             }
 

@@ -20,7 +20,7 @@ namespace lanvarex.ui
         /// Cleared for a few seconds after a friend is picked so repeated taps cannot start more
         /// than one match.
         /// </summary>
-        private bool buttons = true;
+        private bool buttonsEnabled = true;
 
         public FBPanel()
         {
@@ -43,7 +43,7 @@ namespace lanvarex.ui
 
                 case MenuButtonId.FacebookPanel_Friend:
                     // Ignores taps while the cooldown from a previous pick is still running.
-                    if (!buttons) return;
+                    if (!buttonsEnabled) return;
                     FacebookFriendValue fbFriend = button.GetComponent<FacebookFriendValue>();
                     uiManager.PerformAction(GameState.SceneSelect, new PushParams
                     {
@@ -88,11 +88,11 @@ namespace lanvarex.ui
         /// </summary>
         IEnumerator DisableRoutine(int time)
         {
-            RALRIROUtils.Log("Buttons: " + buttons, RALRIROColor.white);
-            buttons = false;
+            RALRIROUtils.Log("Buttons: " + buttonsEnabled, RALRIROColor.white);
+            buttonsEnabled = false;
             yield return new WaitForSeconds(time);
-            buttons = true;
-            RALRIROUtils.Log("Buttons: " + buttons, RALRIROColor.white);
+            buttonsEnabled = true;
+            RALRIROUtils.Log("Buttons: " + buttonsEnabled, RALRIROColor.white);
         }
 
         /// <summary>

@@ -187,8 +187,8 @@ namespace lanvarex.ui
                     setMessageSprite(mv.Value.Message);
                     break;
                 case UIValueType.FadeMessage:
-                    UIValue<MessageValue> mv2 = uiValue as UIValue<MessageValue>;
-                    autoFadeMessage(mv2.Value.Message);
+                    UIValue<MessageValue> fadeMessageValue = uiValue as UIValue<MessageValue>;
+                    autoFadeMessage(fadeMessageValue.Value.Message);
                     break;
                 case UIValueType.TossType:
                     RALRIROUtils.Log("TossType update from GamePanel", RALRIROColor.white);
