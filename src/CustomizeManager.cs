@@ -37,7 +37,7 @@ public class CustomizeManager : lanvarex.ManagerBase
 				// shows what was stored.
 				PlayerPrefs.Save();
 				// Passes no params; only the retrieve branch runs, which ignores them.
-				PerformAction((object)CustomizeAction.RetrieveCustomization);
+				PerformAction(CustomizeAction.RetrieveCustomization);
 				break;
 
 			case CustomizeAction.RetrieveCustomization:

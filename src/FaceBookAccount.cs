@@ -206,8 +206,6 @@ namespace lanvarex
 			// texture is kept.
 			FB.API(fbPicture.Id + "/picture?type=large", HttpMethod.GET, delegate(IGraphResult result)
 			{
-				JSONObject obj = new JSONObject(result.RawResult);
-				
 				if( result.Texture != null )
 				{
 					fbPicture.UITexture.mainTexture = result.Texture;

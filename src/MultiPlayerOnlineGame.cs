@@ -33,7 +33,7 @@ namespace lanvarex
 				float timerScale = currentTime - totalSecondsLeft;
 				// update the progress bar
 				if (totalSecondsLeft != currentTime) {
-					float timerPercentage = (float)timerScale / currentTime;
+					float timerPercentage = timerScale / currentTime;
 					UIManager.UpdateUIValue<float> (new UIValue<float> { Type = UIValueType.Timer, Value = timerPercentage });
 				}
 				// Clearing the flag before forfeiting makes the forfeit fire only once per turn.

@@ -336,9 +336,7 @@ namespace lanvarex
                 case PhotonEvent.ConnectedToMaster:
                     uiManager.DialogueRequest(null);
 
-                    var parm1 = GameManager.GameParams as StartGameParams;
-
-                    if (parm1.TypeOfGame == GameType.OnlineFacebook)
+                    if (parms.TypeOfGame == GameType.OnlineFacebook)
                     {
                        var fparm = GameManager.GameParams as StartFacebookGameParams;
 
@@ -346,7 +344,7 @@ namespace lanvarex
                         {
                             uiManager.DialogueRequest(new DialogueRequest { Type = DialogueType.Full, Title = "Invited Friend", Summary = "Friend invite sent, waiting for them to join.", PrimaryLabel = "Cancel", PrimaryAction = MultiPlayerAction.Cancel });
 
-                            CreateInviteRoom(parm1.TypeOfGame, parm1.ModeOfGame, fparm.InvitingPlayer.Id, fparm.InvitedPlayer.Id, fparm.Scene);
+                            CreateInviteRoom(parms.TypeOfGame, parms.ModeOfGame, fparm.InvitingPlayer.Id, fparm.InvitedPlayer.Id, fparm.Scene);
                         }
                         else 
                         {
@@ -357,7 +355,7 @@ namespace lanvarex
                     else
                     {
                         uiManager.DialogueRequest(new DialogueRequest { Type = DialogueType.Full, Title = "Joining Game", Summary = "Finding an opponent.", PrimaryLabel = "Cancel", PrimaryAction = MultiPlayerAction.Cancel });
-                        JoinRandomRoom(parm1.TypeOfGame, parm1.ModeOfGame, parm1.Scene);
+                        JoinRandomRoom(parms.TypeOfGame, parms.ModeOfGame, parms.Scene);
                     }
                     break;
                 case PhotonEvent.JoiningRoom:
@@ -511,9 +509,7 @@ namespace lanvarex
             {
                 return;
             }
-            PlayerNumber numba = (PlayerNumber)playerNumber;
-
-            OnMultiPlayerEvent(this, new MultiPlayerEventArgs { EventType = MultiPlayerEvent.RemotePlayerEndTurn, IsHoleIn = isHoleIn, IsLive = isLive, IsOnBoard = isOnBoard, PlayerNumber = numba, BagIndex = bagIndex, IsLastTurn = isLastTurn });
+            OnMultiPlayerEvent(this, new MultiPlayerEventArgs { EventType = MultiPlayerEvent.RemotePlayerEndTurn, IsHoleIn = isHoleIn, IsLive = isLive, IsOnBoard = isOnBoard, PlayerNumber = (PlayerNumber)playerNumber, BagIndex = bagIndex, IsLastTurn = isLastTurn });
         }
 
         [PunRPC]
@@ -524,9 +520,7 @@ namespace lanvarex
             {
                 return;
             }
-            PlayerNumber numba = (PlayerNumber)playerNumber;
-
-            OnMultiPlayerEvent(this, new MultiPlayerEventArgs { EventType = MultiPlayerEvent.RemoteBagStateChange, IsHoleIn = isHoleIn, IsLive = isLive, IsOnBoard = isOnBoard, PlayerNumber = numba, BagIndex = bagIndex });
+            OnMultiPlayerEvent(this, new MultiPlayerEventArgs { EventType = MultiPlayerEvent.RemoteBagStateChange, IsHoleIn = isHoleIn, IsLive = isLive, IsOnBoard = isOnBoard, PlayerNumber = (PlayerNumber)playerNumber, BagIndex = bagIndex });
         }
 
         [PunRPC]
@@ -538,9 +532,7 @@ namespace lanvarex
                 return;
             }
 
-            PlayerNumber numba = (PlayerNumber)playerNumber;
-
-            OnMultiPlayerEvent(this, new MultiPlayerEventArgs { EventType = MultiPlayerEvent.EndOfInning, IsHoleIn = isHoleIn, IsLive = isLive, IsOnBoard = isOnBoard, PlayerNumber = numba, BagIndex = bagIndex, IsLastTurn = isLastTurn });
+            OnMultiPlayerEvent(this, new MultiPlayerEventArgs { EventType = MultiPlayerEvent.EndOfInning, IsHoleIn = isHoleIn, IsLive = isLive, IsOnBoard = isOnBoard, PlayerNumber = (PlayerNumber)playerNumber, BagIndex = bagIndex, IsLastTurn = isLastTurn });
 
         }
 
@@ -624,7 +616,7 @@ namespace lanvarex
 
         public void PerformAction(object action)
         {
-            PerformAction((PhotonAction)action, (PhotonParams)null);
+            PerformAction((PhotonAction)action, null);
         }
 
         public void PerformAction(object action, ActionParamsBase actionParams)

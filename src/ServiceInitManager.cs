@@ -332,14 +332,12 @@ namespace lanvarex
             switch (action)
             {
                 case ServiceState.HealthCheck:
-                    var p1 = actionParams as ServiceStateParams;
                     // Null params throw here; HealthCheck needs both GameType and Action set.
-                    ServiceHealthCheck(p1.GameType, p1.Action);
+                    ServiceHealthCheck(actionParams.GameType, actionParams.Action);
                     break;
 
                 case ServiceState.Login:
-                    var p2 = actionParams as ServiceStateParams;
-                    Login(p2.Action);
+                    Login(actionParams.Action);
                     break;
             }
         }

@@ -32,9 +32,6 @@ namespace lanvarex
         {
             ResetScoresUI();
 
-            // Assigns NumBags to itself, so the value set before StartGame is kept as it is.
-            NumBags = NumBags;
-
             // The clock fields are reset after the base start, so they hold their fresh values
             // once the base setup has run.
             base.StartGame(stateParams);

@@ -314,7 +314,7 @@ namespace lanvarex.ui
             // Sector index 0 to 5 picks which channel is at full value; h of 360 or more falls to
             // the last case.
             int i = (int)h;
-            float diff = h - (float)i;
+            float diff = h - i;
             float p = v * (1.0f - s);
             float q = v * (1.0f - (s * diff));
             float t = v * (1.0f - (s * (1.0f - diff)));

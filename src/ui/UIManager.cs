@@ -364,7 +364,7 @@ namespace lanvarex.ui
         {
             // Fades over 0.25 seconds with no delay. The tween is started and left to run on its
             // own.
-            TweenAlpha tween = TweenAlpha.Begin(go.gameObject, 0.25f, alpha, 0f);
+            TweenAlpha.Begin(go.gameObject, 0.25f, alpha, 0f);
         }
     }
 
