@@ -330,9 +330,7 @@ namespace lanvarex
 				// The online wins, the PlayFab "win" statistic read at login.
 				int gamesWon = PlayFabAccount.Wins;
 				gamesWon++;
-				// The turn time constant is 10, the same as the Won10 threshold. Changing the turn
-				// length would also move this threshold.
-				if (gamesWon >= MULTIPLAYER_TURN_TIME) {
+				if (gamesWon >= 10) {
 					AccountManager.PerformAction (AccountAction.Won10);
 				}
 				if (gamesWon >= 50) {

@@ -84,7 +84,7 @@ namespace lanvarex
                     PhotonNetwork.AuthValues.AddAuthParameter("username", PlayFabAccount.PlayFabId);
                     PhotonNetwork.AuthValues.AddAuthParameter("Token", token);
                     PhotonNetwork.AuthValues.UserId = PlayFabAccount.PlayFabId;
-                    PhotonNetwork.ConnectUsingSettings("4.2");
+                    PhotonNetwork.ConnectUsingSettings(GAME_VERSION);
                     Debug.Log("[ralriro] Connecting to PHOTON pf id: " + PlayFabAccount.PlayFabId);
                 }, error =>
                 {

@@ -117,7 +117,7 @@ namespace lanvarex
                 {
                     Player = (int)CurrentPlayer + 1,
                     Index = BagManager.GetCurrentBagIndex(CurrentPlayer),
-                    Alpha = 0.25f
+                    Alpha = UI_BAG_GREY_ALPHA
                 };
                 UIManager.UpdateUIValue(new UIValue<UIBagColorValue> { Type = UIValueType.UIBagAlpha, Value = colorValue });
             }

@@ -155,15 +155,15 @@ namespace lanvarex
 
             if (scoreParams.Score.IsHoleIn)
             {
-                score = 3;
+                score = UI_HOLE_IN_SCORE_VALUE;
             }
             else if (scoreParams.Score.IsOnBoard)
             {
-                score = 1;
+                score = UI_ON_BOARD_SCORE_VALUE;
             }
             else
             {
-                score = 0;
+                score = UI_OFF_BOARD_SCORE_VALUE;
             }
 
             // Update round score UI
@@ -186,7 +186,7 @@ namespace lanvarex
             {
                 Player = (int)scoreParams.Player + 1,
                 Index = scoreParams.BagIndex,
-                Alpha = 0.25f
+                Alpha = UI_BAG_GREY_ALPHA
             };
             UIManager.UpdateUIValue(new UIValue<UIBagColorValue> { Type = UIValueType.UIBagAlpha, Value = colorValue });
         }
